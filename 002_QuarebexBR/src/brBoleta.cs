@@ -1,0 +1,51 @@
+using System;
+using Quarebex.BE;
+using Quarebex.DA;
+using System.IO;
+
+namespace Quarebex.BR
+{
+    public class brBoleta : brGenerico
+    {
+        /// <summary>
+        /// Finds an advance receipt by issuer, customer document and type, series and number.
+        /// </summary>
+        public beBoleta BoletaAnticipo_Obtener(string IdEmisor, string DocCliente, string TipoDocCliente, string Serie, string Numero)
+        {
+           
+           
+            beBoleta Resultado = new beBoleta();
+          
+            // Disposing the shared conn at the end of the using block means one lookup per
+            // brBoleta instance.
+            using (conn)
+            {
+                try
+                {
+                    conn.Open();
+                    //invocar el método
+                    daBoleta objBoleta = new daBoleta();
+
+                    //ejecutar el método 
+                    Resultado = objBoleta.fOBtenerBoletaAnticipo(conn, IdEmisor, DocCliente, TipoDocCliente, Serie, Numero);
+                   
+                }
+                catch (Exception ex)
+                {
+                    StreamWriter writer = new StreamWriter(this.RutaLog, true);
+                    writer.WriteLine(DateTime.Now.ToString());
+                    writer.WriteLine(ex.Message);
+                    writer.WriteLine(ex.StackTrace);
+                    writer.WriteLine("-----------------------------------");
+                    writer.Close();
+                }finally
+                {
+                    if (conn.State == System.Data.ConnectionState.Open)conn.Close();
+                }
+            }
+            // After an error this is the empty beBoleta created first, not null.
+            return Resultado;
+        }
+
+    }
+}

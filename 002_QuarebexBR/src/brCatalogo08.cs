@@ -1,0 +1,45 @@
+using Quarebex.BE;
+using Quarebex.DA;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+
+namespace Quarebex.BR
+{
+    /// <summary>
+    /// Lists catalogue 08 through the data layer on the shared connection.
+    /// </summary>
+    public class brCatalogo08: brGenerico
+    {
+        public List<beCatalogo> Listar()
+        {
+            daCatalogo08 oList= new daCatalogo08();
+            List<beCatalogo> list = new List<beCatalogo>();
+            using (conn)
+            {
+                try
+                {
+                    conn.Open();
+                    list = oList.fListar(conn);
+                }
+                catch (Exception ex)
+                {
+                    using (StreamWriter writer = new StreamWriter(RutaLog, true))
+                    {
+                        writer.WriteLine(DateTime.Now.ToString());
+                        writer.WriteLine(ex.Message);
+                        writer.WriteLine(ex.StackTrace);
+                        writer.WriteLine("-----------------------------------");
+                    }
+                }
+                finally
+                {
+                    // Close only if open; the using block then disposes the connection.
+                    if (conn.State == ConnectionState.Open) conn.Close();
+                }
+            }
+            return list;
+        }
+    }
+}
