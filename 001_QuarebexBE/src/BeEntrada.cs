@@ -9,7 +9,7 @@ namespace Quarebex.BE
     public class BeEntrada
     {
         public string IdEntrada { get; set; }
-        public beProveedor Prooveedor { get; set; }
+        public beProveedores Prooveedor { get; set; }
         public List<BeDocumentoAsociado> DocumentosAsociados { get; set; }
         public List<BeEntradaDetalle> DetallesEntrada { get; set; }
         public string Fecha { get; set; }

@@ -1,5 +1,3 @@
-using Microsoft.ApplicationBlocks.Data;
-
 namespace Quarebex.BE
 {
     /// <summary>

@@ -53,14 +53,14 @@ namespace Quarebex.BE
     {
         public string Columna { get; set; }
         public string OComparation { get; set; }
-        public object Value { get; set; }
+        public dynamic Value { get; set; }
         public string Operator { get; set; }
     }
     public class beFilterConditionTableComanda
     {
         public string Columna { get; set; }
         public string OComparation { get; set; }
-        public object Value { get; set; }
+        public dynamic Value { get; set; }
         public string Operator { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace Quarebex.BE
         public List<beProductoStorage> producto { get; set; }
         public beSede sede { get; set; }
         public beGuiaRemisionObjv2 objGuia { get; set; }
-        public beProveedor proveedor { get; set; }
+        public beProveedores proveedor { get; set; }
         public string IdEmisor { get; set; }
         public string estado { get; set; }
         public string observacion { get; set; }

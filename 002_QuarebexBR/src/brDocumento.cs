@@ -40,7 +40,7 @@ namespace Quarebex.BR
 					// newest are kept.
 					var resultados = ListarTabla(
 							TablaQuarebexDoc("RP" + Ruc + "C"),
-							condiciones: condiciones
+							conditions: condiciones
 						)
 						.OrderByDescending(x => x.Properties.TryGetValue("FechaEmision", out var fe) ? fe?.PropertyAsObject : null)
 						.Take(cantRegistrar)

@@ -1,7 +1,5 @@
 using Quarebex.BE;
-using Quarebex.BE.empresas;
 using Quarebex.DA;
-using Quarebex.DA.empresas;
 using Microsoft.WindowsAzure.Storage.Blob;
 using Microsoft.WindowsAzure.Storage.Queue;
 using Microsoft.WindowsAzure.Storage.Table;

@@ -1,5 +1,4 @@
 using Quarebex.BE;
-using Quarebex.BE.empresas;
 using Quarebex.DA;
 using Microsoft.WindowsAzure.Storage.Blob;
 using Microsoft.WindowsAzure.Storage.Queue;

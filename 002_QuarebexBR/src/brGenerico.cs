@@ -304,7 +304,7 @@ namespace Quarebex.BR
                         {
                             using (var ms = new MemoryStream())
                             {
-                                blockBlob.DownloadRangeToStream(destination: ms, offset: queue.Key, length: queue.Value);  //don't set accessCondition, options and context here
+                                blockBlob.DownloadRangeToStream(target: ms, offset: queue.Key, length: queue.Value);  //don't set accessCondition, options and context here
                                 // Position and Write must happen together under one lock, or
                                 // another range could move the position between them and its bytes
                                 // would land at the wrong offset.
@@ -360,7 +360,7 @@ namespace Quarebex.BR
                             {
                                 using (var ms = new MemoryStream())
                                 {
-                                    blockBlob.DownloadRangeToStream(destination: ms, offset: queue.Key, length: queue.Value);  //don't set accessCondition, options and context here
+                                    blockBlob.DownloadRangeToStream(target: ms, offset: queue.Key, length: queue.Value);  //don't set accessCondition, options and context here
                                     lock (outPutStream)
                                     {
                                         outPutStream.Position = queue.Key;

@@ -1,5 +1,4 @@
 using Quarebex.BE;
-using Quarebex.BE.BE_Reporte;
 using Quarebex.DA;
 using Microsoft.Azure.Cosmos.Table;
 using Microsoft.ServiceBus.Messaging;

@@ -1,5 +1,4 @@
 using Quarebex.BE;
-using Quarebex.BE.QR;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -197,7 +197,7 @@ namespace Quarebex.BR
                 // get either the full list or an empty one, never a partial export.
                 lstBE = new List<beReporteDocumentoElectronicoConcar>();
 
-                using (StreamWriter writer = new StreamWriter(brStorage.RutaLog, true))
+                using (StreamWriter writer = new StreamWriter(RutaLog, true))
                 {
                     writer.WriteLine(DateTime.Now.ToString());
                     writer.WriteLine(this.GetType().ToString() + "-" + ex.TargetSite.Name);
@@ -274,7 +274,7 @@ namespace Quarebex.BR
             {
                 lstrsconcar = new List<beReporteConcarV2>();
 
-                using (StreamWriter writer = new StreamWriter(brStorage.RutaLog, true))
+                using (StreamWriter writer = new StreamWriter(RutaLog, true))
                 {
                     writer.WriteLine(DateTime.Now.ToString());
                     writer.WriteLine(this.GetType().ToString() + "-" + ex.TargetSite.Name);
@@ -349,7 +349,7 @@ namespace Quarebex.BR
                 // On failure the caller receives an empty list, and the error goes to the log
                 // file.
                 Items = new List<beReporteDocumentoElectronicoContaSis>();
-                using (StreamWriter writer = new StreamWriter(brStorage.RutaLog, true))
+                using (StreamWriter writer = new StreamWriter(RutaLog, true))
                 {
                     writer.WriteLine(DateTime.Now.ToString());
                     writer.WriteLine(this.GetType().ToString() + "-" + ex.TargetSite.Name);

@@ -1,0 +1,6 @@
+namespace Quarebex.BE
+{
+    public class beBoleta : beFactura
+    {
+    }
+}

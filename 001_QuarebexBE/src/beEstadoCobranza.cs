@@ -1,0 +1,8 @@
+namespace Quarebex.BE
+{
+    public class beEstadoCobranza
+    {
+        public string Fecha { get; set; }
+        public string Hora { get; set; }
+    }
+}
