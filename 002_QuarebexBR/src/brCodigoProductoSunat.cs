@@ -20,7 +20,7 @@ namespace Quarebex.BR
             {
                 // Each line is "code;description". A line with no ';' throws on x[1] and fails the
                 // whole search.
-                catalogo = File.ReadAllLines(AppDomain.CurrentDomain.BaseDirectory + "DataFile/UNSPSC_Spanish_v14.csv").Select(x => x.Split(';')).Where(x=>x[0].StartsWith(codigo)).Select(x => new beCatalogo { Codigo = x[0],Descripcion = x[1]}).Take(20).ToList();
+                catalogo = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataFile/UNSPSC_Spanish_v14.csv")).Select(x => x.Split(';')).Where(x=>x[0].StartsWith(codigo)).Select(x => new beCatalogo { Codigo = x[0],Descripcion = x[1]}).Take(20).ToList();
             }
             catch (Exception ex) {
                 using (StreamWriter w = new StreamWriter(RutaLog, true))
