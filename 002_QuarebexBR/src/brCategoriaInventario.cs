@@ -20,7 +20,8 @@ namespace Quarebex.BR
         public List<beCategoriaInventario> ObtenerCatalogo(string emisor_id, string sede)
         {
             List<beCategoriaInventario> lcategoria = new List<beCategoriaInventario>();
-            List<beInventarioCatalogo> linventarioCatalogo = new List<beInventarioCatalogo>();
+            // The branch's products (the file ObtenerInventarioCatalogo reads) give each category its items.
+            List<beInventarioCatalogo> linventarioCatalogo = new brInventarioCatalogo().ObtenerCatalogo(emisor_id, sede).Select(p => new beInventarioCatalogo { codigo = p.Id, codCategoriaInventario = p.Categoria }).ToList();
             string nameJson = "INVENTARIOCATEGORIA-CARTA";
             // Example: emisor_id "abc" gives the folder "PE/ABC/INVENTARIOCATEGORIA-CARTA" and the
             // file "abc.json".
@@ -82,7 +83,8 @@ namespace Quarebex.BR
         public List<beCategoriaInventario> ObtenerCatalogoCarta(string emisor_id, string sede)
         {
             List<beCategoriaInventario> lcategoria = new List<beCategoriaInventario>();
-            List<beInventarioCatalogo> linventarioCatalogo = new List<beInventarioCatalogo>();
+            // The branch's products (the file ObtenerInventarioCatalogo reads) give each category its items.
+            List<beInventarioCatalogo> linventarioCatalogo = new brInventarioCatalogo().ObtenerCatalogo(emisor_id, sede).Select(p => new beInventarioCatalogo { codigo = p.Id, codCategoriaInventario = p.Categoria }).ToList();
             string nameJson = "INVENTARIOCATEGORIA-CARTA";
             string blobDocumentName = "PE/" + emisor_id + "/" + nameJson;
             try
@@ -97,7 +99,7 @@ namespace Quarebex.BR
                 if (lcategoria != null)
                 {
                     // Keeps a category only when some item's codCategoriaInventario equals its
-                    // cod_Id. When linventarioCatalogo is empty, the result is empty.
+                    // cod_Id.
                     lcategoria = lcategoria.Where(categoria => linventarioCatalogo.Any(item => item.codCategoriaInventario == categoria.cod_Id)).ToList();
                 }
                 else

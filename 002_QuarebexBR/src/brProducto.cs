@@ -224,10 +224,9 @@ namespace Quarebex.BR
                     if (producto.Properties.ContainsKey("stock"))
                     {
                         productoStock.Stock = producto.Properties["stock"].DoubleValue;
-                        // The product code is whatever follows the first 16 characters of the
-                        // RowKey. This assumes a fixed-length "{IdEmisor}-{Sucursal}-" prefix. A
-                        // shorter RowKey throws, which aborts the whole listing.
-                        var codigoProducto = producto.RowKey.Substring(16);
+                        // The product code is whatever follows the "{IdEmisor}-{Sucursal}-" prefix
+                        // of the RowKey. A shorter RowKey throws, which aborts the whole listing.
+                        var codigoProducto = producto.RowKey.Substring((IdEmisor + "-" + Sucursal + "-").Length);
                         productoStock.Producto = codigoProducto;
                     }
                     // Rows without "stock" are still added, with an empty product and stock.
