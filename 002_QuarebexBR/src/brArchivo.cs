@@ -132,7 +132,9 @@ namespace Quarebex.BR
                         if (fechaArchivo >= fechaInicioBase && fechaArchivo <= fechaFinBaseSoli)
                         {
                             var archivo = new MemoryStream();
-                            DescargaBlob(ObtenerContenedorCompras(), archivo, carpetaBase, nombreArchivo);
+                            // nombreArchivo is the blob's full name as listed, already under
+                            // carpetaBase and without BaseStorage, so it is read as it stands.
+                            DescargaBlob(ObtenerContenedorCompras(), archivo, "", "", nombreArchivo);
                             archivo.Position = 0;
                             using (var entrada = zip.CreateEntry(nombreArchivo).Open())
                             {

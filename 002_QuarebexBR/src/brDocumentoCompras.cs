@@ -947,9 +947,11 @@ namespace Quarebex.BR
                         DynamicTableEntity EstadoCdrSunat_Envios = new DynamicTableEntity();
                         List<beFilterConditionTable> EstadoCdrSunat_Envios_filters = new List<beFilterConditionTable>();
                         // Build the lookup key for the send-response row of this document. The
-                        // RowKey below joins provider, type, series and number with '|', for
-                        // example "{IdProveedor}|01|F001|15".
-                        EstadoCdrSunat_Envios_filters.Add(new beFilterConditionTable("PartitionKey", "eq", string.Format("{0:yyyy-MM-dd}", o.FechaEmision) ?? "", null));
+                        // PartitionKey is the issue day "yyyy-MM-dd" of the stored FechaEmision
+                        // (UTC, as the range filter above reads it). The RowKey below joins
+                        // provider, type, series and number with '|', for example
+                        // "{IdProveedor}|01|F001|15".
+                        EstadoCdrSunat_Envios_filters.Add(new beFilterConditionTable("PartitionKey", "eq", string.Format("{0:yyyy-MM-dd}", fila.Properties["FechaEmision"].DateTime) ?? "", null));
                         EstadoCdrSunat_Envios_filters.Add(new beFilterConditionTable("RowKey", "eq", string.Format("{0}|{1}|{2}|{3}", o.IdProveedor, o.IdCat01, o.Serie, o.Numero) ?? "", "and"));
                         foreach (var fila_EstadoCdrSunat_Envios in ListarTabla(TablaCompras("RespuestaEnvioConfirmacionSunat" + Ruc), EstadoCdrSunat_Envios_filters))
                         {
