@@ -23,8 +23,8 @@ namespace Quarebex.BR
             List<beAgencia> lst = new List<beAgencia>();
             try
             {
-                string file1 = AppDomain.CurrentDomain.BaseDirectory + "DataFile/Ti0002.csv";
-                string file2 = AppDomain.CurrentDomain.BaseDirectory + "DataFile/Ti0004-Ti0003.csv";
+                string file1 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataFile/Ti0002.csv");
+                string file2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataFile/Ti0004-Ti0003.csv");
 
                 // Matching on "|code|" keeps a shorter code from matching inside a longer one, but
                 // the code may match in any column; the first matching line wins.

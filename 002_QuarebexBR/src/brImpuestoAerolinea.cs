@@ -20,7 +20,7 @@ namespace Quarebex.BR
             List<beImpuestoAerolinea> lst = new List<beImpuestoAerolinea>();
             try
             {
-                var txt = File.ReadAllLines(AppDomain.CurrentDomain.BaseDirectory + "DataFile/Ti0052.csv", System.Text.Encoding.UTF8).Skip(1).ToList();
+                var txt = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataFile/Ti0052.csv"), System.Text.Encoding.UTF8).Skip(1).ToList();
                 foreach (var item in txt)
                 {
                     var fila = item.Split('|');
