@@ -1,22 +1,24 @@
 -- Accounting reports (accounting accounts, ContaSis export) and the GARTEVO collections and airlines reports.
 set client_min_messages = warning;
 
--- An issuer's accounting account per document type (catálogo 01), and its posting lines.
--- eccd_tipoanexo: 'I' income (tax base), 'V' receivable (total), 'T' other taxes.
+-- An issuer's accounting accounts per document type (catálogo 01): the header as 30_emisores_usuarios.sql has it, and
+-- its posting lines. eccd_tipoanexo: 'I' income (tax base), 'V' receivable (total), 'T' other taxes.
 create table if not exists dbo.emisor_cuenta_contable (
     emis_idemisor varchar(11),
-    ecco_idcuentacontable int,
     ca01_id text,
-    ecco_descripcion text, ecco_estado text,
-    primary key (emis_idemisor, ecco_idcuentacontable)
+    ecco_idcuentacontable int,
+    ecco_descripcion text,
+    ecco_estado text,
+    primary key (emis_idemisor, ca01_id, ecco_idcuentacontable)
 );
 
 create table if not exists dbo.emisor_cuenta_contable_detalle (
     emis_idemisor varchar(11),
+    ca01_id text,
     ecco_idcuentacontable int,
     eccd_iddetalle int,
     eccd_tipo text, eccd_codigocuentacontable text, eccd_debehaber text, eccd_subdiario text, eccd_tipoanexo text,
-    primary key (emis_idemisor, ecco_idcuentacontable, eccd_iddetalle)
+    primary key (emis_idemisor, ca01_id, ecco_idcuentacontable, eccd_iddetalle)
 );
 
 create or replace function dbo."uspServicio_ObtenerCuentaContableIV"(p_idemisor text)
@@ -26,14 +28,15 @@ language sql stable as $$
     select c.emis_idemisor::text, c.ca01_id, c.ecco_idcuentacontable, d.eccd_iddetalle, d.eccd_tipo,
         d.eccd_codigocuentacontable, d.eccd_debehaber, d.eccd_subdiario, d.eccd_tipoanexo, c.ecco_descripcion
     from dbo.emisor_cuenta_contable c
-    join dbo.emisor_cuenta_contable_detalle d on d.emis_idemisor = c.emis_idemisor and d.ecco_idcuentacontable = c.ecco_idcuentacontable
+    join dbo.emisor_cuenta_contable_detalle d on d.emis_idemisor = c.emis_idemisor and d.ca01_id = c.ca01_id
+        and d.ecco_idcuentacontable = c.ecco_idcuentacontable
     where c.emis_idemisor = p_idemisor
     order by c.ca01_id, c.ecco_idcuentacontable, d.eccd_iddetalle
 $$;
 
 -- Sales documents of an issuer issued between two days (inclusive), numbered per month. @ESTADO true lists active
--- documents, false voided ones. The account of a document is its doce_idcuentacontable, else the issuer's account for
--- its type.
+-- documents, false voided ones. The accounts of a document are those of the issuer for its type (its
+-- doce_idcuentacontable one when set).
 create or replace function dbo."uspReporte_DocumentoElectronico_ListarContaSis"(p_idemisor text, p_desde timestamp, p_hasta timestamp,
     p_tipodocumentoemision text default null, p_serie text default null, p_numero text default null,
     p_razonsocial text default null, p_estadocdr text default null, p_estado boolean default true)
@@ -78,9 +81,10 @@ language sql stable as $$
             max(l.eccd_codigocuentacontable) filter (where l.eccd_tipoanexo = 'T') otros,
             max(l.eccd_codigocuentacontable) filter (where l.eccd_tipoanexo = 'V') total
         from dbo.emisor_cuenta_contable c
-        join dbo.emisor_cuenta_contable_detalle l on l.emis_idemisor = c.emis_idemisor and l.ecco_idcuentacontable = c.ecco_idcuentacontable
+        join dbo.emisor_cuenta_contable_detalle l on l.emis_idemisor = c.emis_idemisor and l.ca01_id = c.ca01_id
+            and l.ecco_idcuentacontable = c.ecco_idcuentacontable
         where c.emis_idemisor = d.emis_idemisor
-          and coalesce(c.ecco_idcuentacontable::text = d.doce_idcuentacontable, c.ca01_id = d.doce_tipodocumento)) cc on true
+          and c.ca01_id = d.doce_tipodocumento and coalesce(c.ecco_idcuentacontable::text = d.doce_idcuentacontable, true)) cc on true
     where d.emis_idemisor = p_idemisor
       and d.doce_fechaemision::date between p_desde::date and p_hasta::date
       and (coalesce(p_tipodocumentoemision, '') = '' or d.doce_tipodocumento = p_tipodocumentoemision)

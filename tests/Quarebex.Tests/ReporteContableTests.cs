@@ -26,9 +26,9 @@ namespace Quarebex.Tests
 
         private static void Cuenta(string ruc, int id, string ca01, string anexo, string cuenta)
         {
-            Datos.Sql("insert into dbo.emisor_cuenta_contable (emis_idemisor, ecco_idcuentacontable, ca01_id, ecco_descripcion) values (@p0, @p1, @p2, 'Ventas') on conflict do nothing", ruc, id, ca01);
-            Datos.Sql(@"insert into dbo.emisor_cuenta_contable_detalle (emis_idemisor, ecco_idcuentacontable, eccd_iddetalle, eccd_tipoanexo, eccd_codigocuentacontable)
-                values (@p0, @p1, (select count(*) + 1 from dbo.emisor_cuenta_contable_detalle where emis_idemisor = @p0), @p2, @p3)", ruc, id, anexo, cuenta);
+            Datos.Sql("insert into dbo.emisor_cuenta_contable (emis_idemisor, ca01_id, ecco_idcuentacontable, ecco_descripcion) values (@p0, @p1, @p2, 'Ventas') on conflict do nothing", ruc, ca01, id);
+            Datos.Sql(@"insert into dbo.emisor_cuenta_contable_detalle (emis_idemisor, ca01_id, ecco_idcuentacontable, eccd_iddetalle, eccd_tipoanexo, eccd_codigocuentacontable)
+                values (@p0, @p1, @p2, (select count(*) + 1 from dbo.emisor_cuenta_contable_detalle where emis_idemisor = @p0), @p3, @p4)", ruc, ca01, id, anexo, cuenta);
         }
 
         [Fact]
