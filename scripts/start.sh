@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts what the service needs on this machine, idempotently: PostgreSQL (a private cluster with
-# the schema of 003_QuarebexDA/sql loaded), the SQL Server stand-in, Azurite, the HTTP stand-in,
+# the schema of 003_QuarebexDA/sql loaded), the SQL Server stand-in, Azurite, the HTTP stand-in, the DNI worker stand-in,
 # the Windows time-zone names the code asks for, and the local folders of App.config.
 set -euo pipefail
 cd "$(dirname "$0")/.."
@@ -61,3 +61,10 @@ wait_port 1433
 wait_port 10000
 wait_port 10001
 wait_port 10002
+
+# DNI look-up worker stand-in (reads the storage queue "dni", so after Azurite)
+if ! { [ -f "$DATA/dni.pid" ] && kill -0 "$(cat "$DATA/dni.pid")" 2>/dev/null; }; then
+    dotnet build stubs/Dni -c Release -v q -nologo >/dev/null
+    nohup dotnet stubs/Dni/bin/Release/net10.0/Dni.dll /tmp/quarebex/dni/registro.txt >"$DATA/dni.log" 2>&1 &
+    echo $! >"$DATA/dni.pid"
+fi

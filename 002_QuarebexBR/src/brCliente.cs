@@ -407,13 +407,11 @@ namespace Quarebex.BR
                 listaClienteFinal = JsonConvert.DeserializeObject<List<T>>(files, settings);
                 DynamicTableEntity ent = new DynamicTableEntity
                 {
-                    PartitionKey = IdEmisor,
+                    // Keyed as ClientesActualizados looks it up: Ruc + "-" + TipoDoc, then the user.
+                    PartitionKey = IdEmisor + "-" + Tipo,
                     RowKey = usuario
                 };
 
-                // The marker is keyed by IdEmisor alone, while ClientesActualizados queries by Ruc
-                // + "-" + TipoDoc, so the two match only if callers pass that combined value as
-                // IdEmisor.
                 InsertarTabla(TablaQuarebexDoc("ClienteActualizado"), ent);
 
             }
@@ -460,9 +458,8 @@ namespace Quarebex.BR
             bool result = false;
             try
             {
-                // The result is true whenever ListarTabla returns a list, even an empty one. It is
-                // false only if it returns null or throws.
-                result = ListarTabla(TablaQuarebexDoc("ClienteActualizado"), "PartitionKey", Ruc + "-" + TipoDoc, "RowKey", Usuario) != null;
+                // True only when the row Cliente_ListarJson recorded for this user is there.
+                result = ListarTabla(TablaQuarebexDoc("ClienteActualizado"), "PartitionKey", Ruc + "-" + TipoDoc, "RowKey", Usuario)?.Count > 0;
             }
             catch (Exception ex)
             {
