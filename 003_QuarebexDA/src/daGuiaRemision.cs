@@ -41,8 +41,9 @@ namespace Quarebex.DA
                             // The currency is always set to empty for guides.
                             _beGuiaRemision.TipoMoneda = "";
                         }
-                        // This runs while the header reader is still open on the same connection.
-                        // The connection must therefore allow multiple active result sets.
+                        // The header reader is closed first: the lines are read on the same
+                        // connection, which allows one active result set.
+                        reader.Close();
                         _beGuiaRemision.Detalle = GuiaRemisionDetalle_Obtener(oConnection, Ruc, Serie, Numero);
                     }
                 }

@@ -23,7 +23,7 @@ namespace Quarebex.Tests
         }
 
         [Fact]
-        public void Cliente_Obtener_TakesAnUnknownDniFromTheSharedDniFile()
+        public void Cliente_Obtener_TakesADniMissingFromTheIssuersFileFromTheSharedDniFile()
         {
             string ruc = Datos.Nuevo("20", 11), dni = Datos.Nuevo("4", 8);
             Datos.Blob(C, $"fe/DNI/{dni.Substring(0, 4)}.json", "[{\"DNI\":\"" + dni + "\",\"Nombre\":\"ROSA QUISPE\"}]");
