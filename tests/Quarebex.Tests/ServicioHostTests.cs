@@ -1,7 +1,7 @@
-using Quarebex.Servicio.Core;
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Net.Http;
-using System.ServiceModel;
 using System.Text;
 using Xunit;
 
@@ -22,17 +22,28 @@ namespace Quarebex.Tests
             }
         }
 
+        /// <summary>
+        /// Starts the program itself (under Mono, as the README does) and calls it over SOAP; the
+        /// host runs in its own process, so its threads leave nothing behind in this one.
+        /// </summary>
         [Fact]
         public void ServerDate_OverSoap_ReturnsTheServersDate()
         {
-            using (var host = new ServiceHost(typeof(ServicioCore)))
+            string programa = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "004_QuarebexServicioCore", "bin", "Debug", "net48", "Quarebex.Servicio.Core.exe"));
+            using (Process servicio = Process.Start(new ProcessStartInfo("mono", "\"" + programa + "\"") { UseShellExecute = false, RedirectStandardOutput = true }))
             {
-                host.Open();
-                string respuesta = Soap("ServerDate", "");
-                host.Close();
+                try
+                {
+                    servicio.StandardOutput.ReadLine();
+                    string respuesta = Soap("ServerDate", "");
 
-                string fecha = respuesta.Substring(respuesta.IndexOf("<ServerDateResult>") + "<ServerDateResult>".Length, 10);
-                Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), fecha);
+                    string fecha = respuesta.Substring(respuesta.IndexOf("<ServerDateResult>") + "<ServerDateResult>".Length, 10);
+                    Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), fecha);
+                }
+                finally
+                {
+                    servicio.Kill();
+                }
             }
         }
     }
