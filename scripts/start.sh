@@ -57,7 +57,14 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/10000) 2>/dev/null; then
         --blobHost 127.0.0.1 --queueHost 127.0.0.1 --tableHost 127.0.0.1 >"$DATA/azurite.log" 2>&1 &
 fi
 
+# HTTP stand-in (mail API, mail statistics, exchange-rate pages)
+if ! (exec 3<>/dev/tcp/127.0.0.1/8091) 2>/dev/null; then
+    dotnet build stubs/Http -c Release -v q -nologo >/dev/null
+    nohup dotnet stubs/Http/bin/Release/net10.0/Http.dll >"$DATA/http.log" 2>&1 &
+fi
+
 wait_port 1433
 wait_port 10000
 wait_port 10001
 wait_port 10002
+wait_port 8091
