@@ -2,6 +2,7 @@ using Quarebex.BE;
 using HtmlAgilityPack;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
@@ -83,7 +84,7 @@ namespace Quarebex.DA
                     // opens the connection, and it also applies to later requests elsewhere in the
                     // process.
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                    byte[] dataBytes = x.DownloadData("https://www.sbs.gob.pe/app/xmltipocambio/TC_TI_Portal_xml.xml");
+                    byte[] dataBytes = x.DownloadData(ConfigurationManager.AppSettings["Url.TipoCambioXml"]);
                     string html = Encoding.UTF8.GetString(dataBytes);
 
                     // Drops a fixed 39 characters from the start before parsing, whatever the
@@ -182,7 +183,7 @@ namespace Quarebex.DA
                 {
                     WebClient x = new WebClient();
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                    byte[] dataBytes = x.DownloadData("https://www.sbs.gob.pe/app/pp/SISTIP_PORTAL/Paginas/Publicacion/TipoCambioPromedio.aspx");
+                    byte[] dataBytes = x.DownloadData(ConfigurationManager.AppSettings["Url.TipoCambioHtml"]);
                     string html = Encoding.UTF8.GetString(dataBytes);
 
                     HtmlDocument htmlDocumentloadHTML = new HtmlDocument();
