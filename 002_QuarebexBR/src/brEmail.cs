@@ -118,6 +118,8 @@ namespace Quarebex.BR
                 memort_stream.Write(buffer, 0, returnValue);
 
             } while (returnValue > 0);
+            // Closing the response frees its connection; only two per host are open at a time.
+            stream.Close();
 
             var message_to_return = new ASCIIEncoding().GetString(memort_stream.ToArray());
             if (message_to_return == "")
