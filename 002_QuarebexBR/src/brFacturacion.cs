@@ -229,7 +229,7 @@ namespace Quarebex.BR
                     t="RECHAZADO";
                     break;
                 case 1:
-                    t="PENDIENTTE";
+                    t="PENDIENTE";
                     break;
                 case 2:
                     t="PAGADO";
@@ -299,7 +299,7 @@ namespace Quarebex.BR
 
 
 
-                List<DynamicTableEntity> response = await ListarTablaAsync<DynamicTableEntity>("RP20600705785C", lstFiltroTable);
+                List<DynamicTableEntity> response = await ListarTablaAsync_2<DynamicTableEntity>("RP20600705785C", lstFiltroTable);
 
                 if (response.Count > 0)
                 {

@@ -1660,7 +1660,7 @@ namespace Quarebex.Servicio.Core
         }
         public async Task<List<beHistorialFacturado>> ObtenerHistorialFacturado(string TipoEmisor, string FInicio = null,string FFin = null,string idEmisorCliente = null,string razonSocialCliente = null)
         {
-            return await new brFacturacion().ListarHistorialFacturadoStorage(idEmisorCliente,FInicio,FFin,TipoEmisor, razonSocialCliente);
+            return await new brFacturacion().ListarHistorialFacturadoStorage(idEmisorCliente ?? "null",FInicio ?? "null",FFin ?? "null",TipoEmisor, razonSocialCliente ?? "null");
         }
         public List<beCatalogo> Catalogo_Banco()
         {
