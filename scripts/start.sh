@@ -4,7 +4,6 @@
 # the Windows time-zone names the code asks for, and the local folders of App.config.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-ROOT=$(pwd)
 DATA=/tmp/quarebex/data
 PGPORT=5433
 PGBIN=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -n 1)
