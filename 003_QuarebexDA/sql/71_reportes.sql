@@ -1,16 +1,8 @@
 -- Accounting reports (accounting accounts, ContaSis export) and the GARTEVO collections and airlines reports.
 set client_min_messages = warning;
 
--- An issuer's accounting accounts per document type (catálogo 01): the header as 30_emisores_usuarios.sql has it, and
--- its posting lines. eccd_tipoanexo: 'I' income (tax base), 'V' receivable (total), 'T' other taxes.
-create table if not exists dbo.emisor_cuenta_contable (
-    emis_idemisor varchar(11),
-    ca01_id text,
-    ecco_idcuentacontable int,
-    ecco_descripcion text,
-    ecco_estado text,
-    primary key (emis_idemisor, ca01_id, ecco_idcuentacontable)
-);
+-- Posting lines of an issuer's accounting accounts (dbo.emisor_cuenta_contable, in 30_emisores_usuarios.sql).
+-- eccd_tipoanexo: 'I' income (tax base), 'V' receivable (total), 'T' other taxes.
 
 create table if not exists dbo.emisor_cuenta_contable_detalle (
     emis_idemisor varchar(11),
