@@ -87,12 +87,14 @@ begin
                r.resu_serie as "ResumenSerie", r.resu_tipo as "ResumenTipo", r.resu_fecha as "ResumenFecha", r.resu_numero as "ResumenNumero",
                d.doce_clientecorreo as "CorreoCliente", d.doce_codigocdr as "CodigoCDR", d.doce_descripcioncdr as "DescripcionCDR",
                d.doce_osebalanceado as "OSEBalanceado", d.doce_osebalanceadorazonsocial as "OSEBalanceadoRazonSocial",
-               d.doce_estadocdr as "EstadoCDR", d.doce_idcuentacontable as "IdCuentaContable", null::text as "DescripcionCuentaContable",
+               d.doce_estadocdr as "EstadoCDR", d.doce_idcuentacontable as "IdCuentaContable", cc.ecco_descripcion as "DescripcionCuentaContable",
                d.doce_bdnombre as "BdNombre"
         from dbo.docs_filtrados(p_ruc, p_cat01, p_serie, p_numero, p_finicio, p_ffin, p_razonsocial, p_estado, p_estadocdr) d
         left join dbo.catalogo t on t.cata_idcatalogo = '01' and t.cata_id = d.doce_tipodocumento
         left join dbo.comunicacion_baja b on b.doce_id = d.doce_id
         left join dbo.resumen r on r.doce_id = d.doce_id
+        left join dbo.emisor_cuenta_contable cc on cc.emis_idemisor = d.emis_idemisor and cc.ca01_id = d.doce_tipodocumento
+            and cc.ecco_idcuentacontable::text = d.doce_idcuentacontable
         order by d.doce_fechaemision desc, d.doce_id desc
         limit p_cantidadregistro offset greatest(coalesce(p_indicepagina, 1) - 1, 0) * coalesce(p_cantidadregistro, 0);
     return next c1;
@@ -160,7 +162,6 @@ begin
         left join dbo.catalogo u on u.cata_idcatalogo = '03' and u.cata_id = l.dede_unidad
         where l.doce_id = v_id order by l.dede_item;
     return next c2;
-    -- 'I' rows first: the reader takes an amount from the first row of a code whatever its Tipo (IGV and export share 1000)
     open c3 for
         select doto_tipo as "Tipo", doto_codigo as "Codigo", doto_descripcion as "Descripcion", doto_monto as "Monto", doto_moneda as "Moneda"
         from dbo.documento_electronico_total where doce_id = v_id order by doto_tipo, doto_codigo;

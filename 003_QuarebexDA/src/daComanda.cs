@@ -288,10 +288,10 @@ namespace Quarebex.DA
                                 : oReader.GetString(oReader.GetOrdinal("CSuc_ColorCss"));
                             comanda.Configuracion.EstiloCss = oReader.IsDBNull(oReader.GetOrdinal("CSuc_EstiloCss")) ? ""
                                 : oReader.GetString(oReader.GetOrdinal("CSuc_EstiloCss"));
-                            comanda.Configuracion.FormatoNumerico = oReader.IsDBNull(oReader.GetOrdinal("CSuc_FormatoNumericoDetalle")) ? ""
-                                : oReader.GetString(oReader.GetOrdinal("CSuc_FormatoNumericoDetalle"));
-                            comanda.Configuracion.FormatoNumericoDetalle = oReader.IsDBNull(oReader.GetOrdinal("CSuc_FormatoNumerico")) ? ""
+                            comanda.Configuracion.FormatoNumerico = oReader.IsDBNull(oReader.GetOrdinal("CSuc_FormatoNumerico")) ? ""
                                 : oReader.GetString(oReader.GetOrdinal("CSuc_FormatoNumerico"));
+                            comanda.Configuracion.FormatoNumericoDetalle = oReader.IsDBNull(oReader.GetOrdinal("CSuc_FormatoNumericoDetalle")) ? ""
+                                : oReader.GetString(oReader.GetOrdinal("CSuc_FormatoNumericoDetalle"));
                             comanda.Configuracion.NombreFuncionDll = oReader.IsDBNull(oReader.GetOrdinal("CSuc_NombreFuncionDll")) ? ""
                                 : oReader.GetString(oReader.GetOrdinal("CSuc_NombreFuncionDll"));
                             comanda.Configuracion.NroResolucion = oReader.IsDBNull(oReader.GetOrdinal("CSuc_NroResolucion")) ? ""
@@ -319,7 +319,7 @@ namespace Quarebex.DA
                                 string imageBase64 = Convert.ToBase64String(LogoBytes);
                                 comanda.Configuracion.LogoPDF = imageBase64;
                             }
-                            comanda.sucursalEmisor.direccionSucursal = oReader.IsDBNull(oReader.GetOrdinal("Dist_Descripcion")) ? ""
+                            comanda.sucursalEmisor.distrito = oReader.IsDBNull(oReader.GetOrdinal("Dist_Descripcion")) ? ""
                                 : oReader.GetString(oReader.GetOrdinal("Dist_Descripcion"));
 
                             // Province and department names come from the joined lookup tables and

@@ -68,6 +68,11 @@ namespace Quarebex.Tests
             Assert.Equal("10", doc.Detalle[1].AfectacionIGV);
             Assert.Equal("02", doc.CodigoDescuentoGlobal);
             Assert.Equal(6m, doc.MontoDescuentoGlobal);
+            int exportacion = Doc(ruc, "01", "F001", 16, new DateTime(2024, 3, 5));
+            Total(exportacion, "T", "1000", 300);
+            Total(exportacion, "I", "1000", 0);
+            var export = new ServicioCore().DocumentoElectronico_Obtener(ruc, "01", "F001", "16");
+            Assert.Equal(new[] { 300.0, 0 }, new[] { export.Exportacion, export.IGV });
         }
 
         [Fact]

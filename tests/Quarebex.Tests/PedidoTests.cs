@@ -54,8 +54,8 @@ namespace Quarebex.Tests
             var comanda = servicio.ListarEmisor(ruc, "001");
 
             Assert.Equal(new[] { ruc, "RESTAURANTE SAC", "2", "1", "001" }, new[] { comanda.rucEmisor, comanda.razonsocialEmisor, comanda.rubroEmisor, comanda.valida, comanda.IdSucursal });
-            Assert.Equal(new[] { "Principal", "0000", "MIRAFLORES", "LIMA", "LIMA" }, new[] { comanda.sucursalEmisor.nombreSucursal, comanda.sucursalEmisor.codLocalSunat, comanda.sucursalEmisor.direccionSucursal, comanda.sucursalEmisor.provincia, comanda.sucursalEmisor.departamento });
-            Assert.Equal(new object[] { "Gracias", 2, 4, "N4", "N2", 18m, "AQI=" }, new object[] { comanda.Configuracion.Anotacion, comanda.Configuracion.CantidadDecimal, comanda.Configuracion.CantidadDecimalDetalle, comanda.Configuracion.FormatoNumerico, comanda.Configuracion.FormatoNumericoDetalle, comanda.Configuracion.PorcentajeIGV, comanda.Configuracion.LogoPDF });
+            Assert.Equal(new[] { "Principal", "0000", "Av. Sol 1", "MIRAFLORES", "LIMA", "LIMA" }, new[] { comanda.sucursalEmisor.nombreSucursal, comanda.sucursalEmisor.codLocalSunat, comanda.sucursalEmisor.direccionSucursal, comanda.sucursalEmisor.distrito, comanda.sucursalEmisor.provincia, comanda.sucursalEmisor.departamento });
+            Assert.Equal(new object[] { "Gracias", 2, 4, "N2", "N4", 18m, "AQI=" }, new object[] { comanda.Configuracion.Anotacion, comanda.Configuracion.CantidadDecimal, comanda.Configuracion.CantidadDecimalDetalle, comanda.Configuracion.FormatoNumerico, comanda.Configuracion.FormatoNumericoDetalle, comanda.Configuracion.PorcentajeIGV, comanda.Configuracion.LogoPDF });
             Assert.Equal("", servicio.ListarEmisor(ruc, "002").Configuracion.Anotacion);
             Assert.Null(servicio.ListarEmisor(ruc, "003").rucEmisor);
         }

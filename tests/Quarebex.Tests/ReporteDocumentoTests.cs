@@ -110,7 +110,8 @@ namespace Quarebex.Tests
             Datos.Sql("insert into dbo.catalogo (cata_idcatalogo, cata_id, cata_descripcion) values ('01', '01', 'FACTURA') on conflict (cata_idcatalogo, cata_id) do update set cata_descripcion = excluded.cata_descripcion");
             int id = Doc(ruc, "01", "F001", 1, new DateTime(2024, 3, 5));
             Datos.Sql("insert into dbo.comunicacion_baja (doce_id, cbaj_serie, cbaj_tipo, cbaj_fecha, cbaj_numero) values (@p0, 'RA-20240306', 'RA', '2024-03-06', 2)", id);
-            Set(Doc(ruc, "01", "F001", 2, new DateTime(2024, 3, 6)), "doce_estadocdr = 1, doce_codigocdr = '0'");
+            Set(Doc(ruc, "01", "F001", 2, new DateTime(2024, 3, 6)), "doce_estadocdr = 1, doce_codigocdr = '0', doce_idcuentacontable = '121201'");
+            Datos.Sql("insert into dbo.emisor_cuenta_contable (emis_idemisor, ca01_id, ecco_idcuentacontable, ecco_descripcion) values (@p0, '01', 121201, 'VENTAS NACIONALES'), (@p0, '03', 121201, 'BOLETAS')", ruc);
             Datos.Fila("RP" + ruc + "C", new DynamicTableEntity("2024-03-05", "01-F001-1") { Properties = { ["DisconformidadSunat"] = new EntityProperty("1") } });
             Datos.Fila("ConformidadSunatDisconformes" + ruc, new DynamicTableEntity("2024-03-05", "01-F001-1")
             {
@@ -129,6 +130,7 @@ namespace Quarebex.Tests
             Assert.Equal(2, anulado.EstadoCDR);
             Assert.Equal(new[] { "01", "03" }, anulado.DisconformidadSunat.Motivos);
             Assert.Equal(1, reporte.Documento_Ventas[0].EstadoCDR);
+            Assert.Equal(new[] { "121201:VENTAS NACIONALES", ":" }, reporte.Documento_Ventas.Select(d => d.IdCuentaContable + ":" + d.DescripcionCuentaContable));
             Assert.Null(reporte.Documento_Ventas[0].DisconformidadSunat);
         }
 
