@@ -119,14 +119,15 @@ namespace Quarebex.BR
                 // Start of the next day minus one second, so files from anywhere in the last day
                 // are included.
                 var fechaFinBaseSoli = fechaFinBase.AddSeconds(-1);
-                // Only the folder for the start date's year and month is listed.
-                var carpetaBase = GetRutaDataCompras("PE", IdCliente, fechaInicioBase.Year.ToString(), fechaInicioBase.Month.ToString());
+                // Every year and month folder from the start date's to the end date's is listed.
+                var carpetasBase = Enumerable.Range(0, (fechaFinBaseSoli.Year - fechaInicioBase.Year) * 12 + fechaFinBaseSoli.Month - fechaInicioBase.Month + 1)
+                    .Select(i => fechaInicioBase.AddMonths(i)).Select(mes => GetRutaDataCompras("PE", IdCliente, mes.Year.ToString(), mes.Month.ToString()) + "/");
                 var streamZip = new MemoryStream();
                 // leaveOpen keeps streamZip usable after the archive is disposed; the disposal at
                 // the end of this block writes the zip directory, so ToArray must come after it.
                 using (var zip = new ZipArchive(streamZip, ZipArchiveMode.Create, true))
                 {
-                    foreach (var nombreArchivo in ObtenerListaArchivos(carpetaBase, tipo))
+                    foreach (var nombreArchivo in carpetasBase.SelectMany(carpetaBase => ObtenerListaArchivos(carpetaBase, tipo)))
                     {
                         var fechaArchivo = ObtenerFechaArchivo(nombreArchivo);
                         if (fechaArchivo >= fechaInicioBase && fechaArchivo <= fechaFinBaseSoli)

@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using Quarebex.BE;
 using Quarebex.DA;
 using System.IO;
@@ -16,9 +17,8 @@ namespace Quarebex.BR
            
             beBoleta Resultado = new beBoleta();
           
-            // Disposing the shared conn at the end of the using block means one lookup per
-            // brBoleta instance.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

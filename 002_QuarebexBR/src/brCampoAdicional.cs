@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -19,7 +20,7 @@ namespace Quarebex.BR
         {
             daCampoAdicional oList= new daCampoAdicional();
             List<beCampoAdicional> list = new List<beCampoAdicional>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -22,9 +23,8 @@ namespace Quarebex.BR
 			daCatalogo23 catalogo = new daCatalogo23();
 			List<beCatalogoTasa> lcatalogo = new List<beCatalogoTasa>();
 
-			// The using block disposes the inherited conn when it ends, so an instance serves one
-			// listing call. Create a new instance for each call.
-			using (conn)
+			// Each call opens a fresh connection in conn, which the using block disposes.
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -75,7 +75,7 @@ namespace Quarebex.BR
 			daCatalogo51 catalogo = new daCatalogo51();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -112,7 +112,7 @@ namespace Quarebex.BR
 			daCatalogo52 catalogo = new daCatalogo52();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -149,7 +149,7 @@ namespace Quarebex.BR
 			daCatalogo54 catalogo = new daCatalogo54();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -186,7 +186,7 @@ namespace Quarebex.BR
 			daCatalogo55 catalogo = new daCatalogo55();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -223,7 +223,7 @@ namespace Quarebex.BR
 			daCatalogo53 catalogo = new daCatalogo53();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -259,7 +259,7 @@ namespace Quarebex.BR
 			daCatalogo59 catalogo = new daCatalogo59();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -295,7 +295,7 @@ namespace Quarebex.BR
 			daCatalogo61 catalogo = new daCatalogo61();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -331,7 +331,7 @@ namespace Quarebex.BR
 			daCatalogo62 catalogo = new daCatalogo62();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -367,7 +367,7 @@ namespace Quarebex.BR
 			daCatalogo63 catalogo = new daCatalogo63();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -403,7 +403,7 @@ namespace Quarebex.BR
 			daCatalogo64 catalogo = new daCatalogo64();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -439,7 +439,7 @@ namespace Quarebex.BR
 			daCatalogo65 catalogo = new daCatalogo65();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -484,7 +484,7 @@ namespace Quarebex.BR
 			daCatalogoBanco catalogo = new daCatalogoBanco();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -522,7 +522,7 @@ namespace Quarebex.BR
 			daCatalogoBanco catalogo = new daCatalogoBanco();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -562,7 +562,7 @@ namespace Quarebex.BR
 			daCatalogoD37 catalogo = new daCatalogoD37();
 			List<beCatalogo> lcatalogo = new List<beCatalogo>();
 
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{

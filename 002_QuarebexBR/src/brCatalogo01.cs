@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -20,7 +21,7 @@ namespace Quarebex.BR
         {
             daCatalogo01 oList= new daCatalogo01();
             List<beCatalogo> list = new List<beCatalogo>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -51,7 +52,7 @@ namespace Quarebex.BR
         {
              daCatalogo01 oList= new daCatalogo01();
             List<beCatalogo> list = new List<beCatalogo>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -86,7 +87,7 @@ namespace Quarebex.BR
         {
              daCatalogo01 oList= new daCatalogo01();
             List<beCatalogo> list = new List<beCatalogo>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -16,7 +17,7 @@ namespace Quarebex.BR
         {
             daCatalogo17 oList= new daCatalogo17();
             List<beCatalogo> list = new List<beCatalogo>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -46,11 +46,12 @@ namespace Quarebex.BR
                         DescargaBlob(ObtenerContenedorQuarebexDoc(), memoryStream, "fe", "DNI", Cliente.Substring(0, 4) + ".json");
                         memoryStream.Position = 0;
                         string nombres = new StreamReader(memoryStream, Encoding.UTF8).ReadToEnd(); memoryStream.Dispose();
-                        // A plain substring test skips deserializing when the number cannot be
+                        // The whole bucket is kept, so a number added below joins the others.
+                        listaDNI = JsonConvert.DeserializeObject<List<beDNI>>(nombres) ?? listaDNI;
+                        // A plain substring test skips the lookup when the number cannot be
                         // present; a real match is still confirmed by the exact DNI comparison.
                         if (nombres.Contains(Cliente))
                         {
-                            listaDNI = JsonConvert.DeserializeObject<List<beDNI>>(nombres);
                             // First throws if only a partial match was found by Contains; the
                             // catch then resets Nombre to null so the folder lookup runs.
                             var lista = listaDNI.Where(x => x.DNI == Cliente).ToList().First();
@@ -110,14 +111,12 @@ namespace Quarebex.BR
                             } while (!(llego == true) && cont < 15);
                             if (!string.IsNullOrEmpty(clientes.Nombre))
                             {
-                                // listaDNI holds only this entry, or the bucket contents when
-                                // Contains matched but the DNI compare did not, so the upload may
-                                // replace the bucket blob with a shorter list.
+                                // listaDNI holds the bucket's entries read above, so the upload
+                                // keeps them and adds this one.
                                 listaDNI.Add(new beDNI() { DNI = Cliente, Nombre = clientes.Nombre });
                                 MemoryStream streamJson = new MemoryStream();
-                                // Written as code page 1252 while the bucket is read back as
-                                // UTF-8, so accented names may not round-trip.
-                                StreamWriter Output = new StreamWriter(streamJson, Encoding.GetEncoding(1252));
+                                // Written as UTF-8, as the bucket is read back.
+                                StreamWriter Output = new StreamWriter(streamJson, new UTF8Encoding(false));
                                 Output.Write(JsonConvert.SerializeObject(listaDNI));
                                 Output.Flush(); streamJson.Position = 0;
                                 SubirBlobFromStream(ObtenerContenedorQuarebexDoc(), "fe", "DNI", Cliente.Substring(0, 4) + ".json", streamJson);
@@ -260,8 +259,7 @@ namespace Quarebex.BR
             MemoryStream memoryStream = new MemoryStream();
             DescargaBlob(ObtenerContenedorQuarebexDoc(), memoryStream, "fe", "DNI", DNI.Substring(0, 4) + ".json");
             memoryStream.Position = 0;
-            // Read as ASCII, so non-ASCII letters in names come back as '?'.
-            string nombres = new StreamReader(memoryStream, Encoding.ASCII).ReadToEnd(); memoryStream.Dispose();
+            string nombres = new StreamReader(memoryStream, Encoding.UTF8).ReadToEnd(); memoryStream.Dispose();
             if (nombres.Contains(DNI))
             {
                 listaDNI = nombres != "" ? JsonConvert.DeserializeObject<List<beDNI>>(nombres) : listaDNI;
@@ -366,10 +364,9 @@ namespace Quarebex.BR
                         MemoryStream memoryStream = new MemoryStream();
                         DescargaBlob(ObtenerContenedorQuarebexDoc(), memoryStream, container, "CLIENTES/" + IdEmisor + "/" + f, fichero);
                         memoryStream.Position = 0;
-                        string files = new StreamReader(memoryStream, Encoding.ASCII).ReadToEnd(); memoryStream.Dispose();
-                        // An empty file reuses the previous file's list, so its clients are added
-                        // again as duplicates.
-                        listaCliente = files != "" ? JsonConvert.DeserializeObject<List<beClienteStorage>>(files) : listaCliente;
+                        string files = new StreamReader(memoryStream, Encoding.UTF8).ReadToEnd(); memoryStream.Dispose();
+                        // An empty file adds no clients.
+                        listaCliente = files != "" ? JsonConvert.DeserializeObject<List<beClienteStorage>>(files) : new List<beClienteStorage>();
                         // TipoDocumento is left empty even though it could come from the folder
                         // name f.
                         listaClienteFinal.AddRange(listaCliente.Select(x => new beCliente { Codigo = x.ID, TipoDocumento = "", Nombre = x.RS, Correo = x.Em, Direccion = x.Di, UsuarioModifico = x.UU, FechaModifico = x.UD }).ToList());
@@ -423,9 +420,8 @@ namespace Quarebex.BR
         public List<beCliente2> Listar(string DocEmisor, string TipoDocEmisor, string DbName)
         {
             List<beCliente2> listaCliente = new List<beCliente2>();
-            // The using disposes the shared conn field, so that field object is not usable again
-            // after this call.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

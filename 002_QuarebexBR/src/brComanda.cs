@@ -4,6 +4,7 @@ using Microsoft.Azure.Cosmos.Table;
 using Microsoft.WindowsAzure.Storage.Blob;
 using Newtonsoft.Json;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -16,8 +17,8 @@ namespace Quarebex.BR
         {
             beComanda comanda = new beComanda();
             daComanda daCom = new daComanda();
-            // Disposes the shared conn field; each call needs a fresh brComanda instance.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -48,7 +49,7 @@ namespace Quarebex.BR
 		{
 			beComanda comanda = new beComanda();
 			daComanda daCom = new daComanda();
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{
@@ -183,8 +184,7 @@ namespace Quarebex.BR
         public List<beResumenPedido> PedidosListarEstado(string emisorId, string estado)
         {
             List<beResumenPedido> listComanda = new List<beResumenPedido>();
-            // This method uses SA Western time (UTC-4), an hour apart from the other listings.
-            TimeZoneInfo cstZone = TimeZoneInfo.FindSystemTimeZoneById("SA Western Standard Time");
+            TimeZoneInfo cstZone = TimeZoneInfo.FindSystemTimeZoneById("SA Pacific Standard Time");
             try
             {
                 var ListaComandas = ListarTabla(TablaQuarebexDoc("PEDIDOS" + emisorId), "RUC", emisorId, "Estado", estado.ToUpper());

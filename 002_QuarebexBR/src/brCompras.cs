@@ -84,7 +84,7 @@ namespace Quarebex.BR
                     BaseImponible = (entidad.Properties.ContainsKey("ValorUnitario") && entidad.Properties["ValorUnitario"]?.DoubleValue != null &&
                                      entidad.Properties.ContainsKey("Cantidad") && entidad.Properties["Cantidad"]?.DoubleValue != null &&
                                      entidad.Properties.ContainsKey("IGV") && entidad.Properties["IGV"]?.DoubleValue != null)
-                                    ? ((entidad.Properties["ValorUnitario"].DoubleValue.Value * entidad.Properties["Cantidad"].DoubleValue.Value) + entidad.Properties["IGV"].DoubleValue.Value).ToString("F2")
+                                    ? (entidad.Properties["ValorUnitario"].DoubleValue.Value * entidad.Properties["Cantidad"].DoubleValue.Value).ToString("F2")
                                     : "0",
 
                     Igv = entidad.Properties.ContainsKey("IGV") && entidad.Properties["IGV"]?.DoubleValue != null

@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 
@@ -16,9 +17,8 @@ namespace Quarebex.BR
         {
             daCondicionPago oda = new daCondicionPago();
             List<beCondicionPago> lResult = new List<beCondicionPago>();
-            // The using disposes the shared conn field, so a second call on the same instance
-            // works on a disposed connection.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Data;
 
 namespace Quarebex.BR
@@ -15,7 +16,7 @@ namespace Quarebex.BR
             beConfiguracionEmisor result = new beConfiguracionEmisor();
             try
             {
-                using (conn)
+                using (conn = new SqlConnection(Cadena))
                 {
                     conn.Open();
                     daConfiguracionEmisor objDatos = new daConfiguracionEmisor();

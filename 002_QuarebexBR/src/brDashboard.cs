@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 
@@ -16,7 +17,7 @@ namespace Quarebex.BR
         {
             daDashboard oda = new daDashboard();
             beDashboard oeResult = new beDashboard();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -52,7 +53,7 @@ namespace Quarebex.BR
         {
             daDashboard oda = new daDashboard();
             List<beClienteDashboard> oeResult = new List<beClienteDashboard>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -88,7 +89,7 @@ namespace Quarebex.BR
         {
             daDashboard oda = new daDashboard();
             List<beEstadoCdr> lEEstadoCdr = new List<beEstadoCdr>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

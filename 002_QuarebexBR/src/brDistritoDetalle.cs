@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 
@@ -16,7 +17,7 @@ namespace Quarebex.BR
         {
             daDistritoDetalle oda = new daDistritoDetalle();
             List<beDepartamento> lWeb = new List<beDepartamento>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

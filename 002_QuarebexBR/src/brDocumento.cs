@@ -104,8 +104,7 @@ namespace Quarebex.BR
 					byte[] buffer = stream.ToArray();
 					if ((buffer ?? new byte[0]).Length != 0)
 					{
-						// Decoding as ASCII turns non-ASCII bytes into "?".
-						result = System.Text.Encoding.ASCII.GetString(buffer);
+						result = System.Text.Encoding.UTF8.GetString(buffer);
 					}
 				}
 				else
@@ -113,7 +112,7 @@ namespace Quarebex.BR
 					byte[] bytes = File.ReadAllBytes(rutaOriginal + "/" + nombreArchivo + ".json");
 					if (bytes != null)
 					{
-						result = System.Text.Encoding.ASCII.GetString(bytes);
+						result = System.Text.Encoding.UTF8.GetString(bytes);
 					}
 				}
 			}

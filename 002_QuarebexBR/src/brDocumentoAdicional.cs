@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -19,9 +20,8 @@ namespace Quarebex.BR
         {
             DA.daDocumentoAdicional oDaDocumento = new DA.daDocumentoAdicional();
             BE.beDocumentoAdicional oDocumento = new BE.beDocumentoAdicional();
-            // The using disposes the inherited conn, so a second call on the same instance gets a
-            // disposed connection; create a new instance per call.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -53,7 +53,7 @@ namespace Quarebex.BR
         {
             DA.daDocumentoAdicional oDaDocumento = new DA.daDocumentoAdicional();
             BE.beDocumentoAdicional oDocumento = new BE.beDocumentoAdicional();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -89,7 +89,7 @@ namespace Quarebex.BR
         {
             DA.daDocumentoAdicional oDaDocumento = new DA.daDocumentoAdicional();
             BE.beReporteVenta oDocumentos = new BE.beReporteVenta();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -206,7 +206,7 @@ namespace Quarebex.BR
         {
             DA.daDocumentoAdicional oDaDocumento = new DA.daDocumentoAdicional();
             List<BE.ProductoList> lstDetalle = new List<BE.ProductoList>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

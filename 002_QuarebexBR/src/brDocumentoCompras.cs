@@ -56,12 +56,12 @@ namespace Quarebex.BR
                     int MesFinX = FechaFinDT.Year > Anio ? 12 : FechaFinDT.Month;
                     for (int Mes = MesInicioX; Mes <= MesFinX; Mes++)
                     {
-                        int DiaInicioX = Mes == FechaInicioDT.Month ? FechaInicioDT.Day : 1;
-                        // For a month that is neither the start month nor the end month, this
-                        // yields the month's last day. For example, March 2024 gives 01/03/2024 +
-                        // 1 month − 1 day = 31/03/2024, so the loop ends at day 31. The end month
-                        // instead uses the end date's own day.
-                        int DiaFinX = FechaFinDT.Month <= Mes ? FechaFinDT.Day : (DateTime.ParseExact(Mes.ToString().PadLeft(2, '0') + Anio.ToString(), "MMyyyy", CultureInfo.GetCultureInfo("es-PE")).AddMonths(1).AddDays(Mes == FechaInicioDT.Month ? -FechaInicioDT.Day : -1)).Day;
+                        int DiaInicioX = Anio == FechaInicioDT.Year && Mes == FechaInicioDT.Month ? FechaInicioDT.Day : 1;
+                        // For a month before the end month, this yields the month's last day. For
+                        // example, March 2024 gives 01/03/2024 + 1 month − 1 day = 31/03/2024, so
+                        // the loop ends at day 31. The end month instead uses the end date's own
+                        // day.
+                        int DiaFinX = Anio == FechaFinDT.Year && FechaFinDT.Month <= Mes ? FechaFinDT.Day : (DateTime.ParseExact(Mes.ToString().PadLeft(2, '0') + Anio.ToString(), "MMyyyy", CultureInfo.GetCultureInfo("es-PE")).AddMonths(1).AddDays(-1)).Day;
                         for (int Dia = DiaInicioX; Dia <= DiaFinX; Dia++)
                         {
                             // "00" means every document type, which gives an empty type segment in
@@ -141,6 +141,7 @@ namespace Quarebex.BR
                                                     doc_C.TipoCambio = new brTipoCambio().Obtener(doc_C.FechaEmision, doc_C.Moneda).ToString();
                                                 }
                                             }
+                                            RE.DocumentoCompra.Add(doc_C);
                                         }
                                     }
                                 }
@@ -288,7 +289,7 @@ namespace Quarebex.BR
         {
             beReporteCompra R = new beReporteCompra();
             // Failures are logged and swallowed, leaving the empty report created above.
-            using (conn2)
+            using (conn2 = new SqlConnection(Cadena2))
             {
                 try
                 {
@@ -477,7 +478,7 @@ namespace Quarebex.BR
         public beReporteCompra CompraUltimasEmisionesdbAntiguo(string RucCliente, string Cantidad)
         {
             beReporteCompra R = new beReporteCompra();
-            using (conn2)
+            using (conn2 = new SqlConnection(Cadena2))
             {
                 try
                 {
@@ -957,12 +958,12 @@ namespace Quarebex.BR
                         {
                             // If several rows match, the last one wins. If none match, the empty
                             // entity stays, so Tiket and EstadoProcesoSunat read as null and the
-                            // status set from EstadoGARTEVO is overwritten with null.
+                            // status set from EstadoGARTEVO is kept.
                             EstadoCdrSunat_Envios = fila_EstadoCdrSunat_Envios;
                         }
 
                         o.Tiket = EstadoCdrSunat_Envios.Properties.Keys.Contains("Tiket") ? EstadoCdrSunat_Envios.Properties["Tiket"].StringValue : null;
-                        o.EstadoConformidadSunat = o.Tiket != null ? "GARTEVO: Ticket de Sunat Obtenido" : null;
+                        o.EstadoConformidadSunat = o.Tiket != null ? "GARTEVO: Ticket de Sunat Obtenido" : o.EstadoConformidadSunat;
 
                         //Obtenemos el estado ConformidadSunat
                         var EstadoProcesoSunat = EstadoCdrSunat_Envios.Properties.Keys.Contains("EstadoProcesoSunat") ? EstadoCdrSunat_Envios.Properties["EstadoProcesoSunat"].StringValue : null;

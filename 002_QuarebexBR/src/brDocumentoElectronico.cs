@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.IO;
 
 namespace Quarebex.BR
@@ -13,7 +14,7 @@ namespace Quarebex.BR
         {
             DA.daDocumentoElectronico oDaDocumento = new DA.daDocumentoElectronico();
             BE.beDocumentoElectronico oDocumento = new BE.beDocumentoElectronico();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -55,7 +56,7 @@ namespace Quarebex.BR
             // 1900-01-01 is returned when the query fails, so callers can tell it apart from a
             // real date.
             DateTime Fecha = new DateTime(1900, 1, 1);
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -86,7 +87,7 @@ namespace Quarebex.BR
         public bool PercepcionAplicada(string IdEmisor, string TipoDocumento, string Serie, string Numero)
         {
             bool aplicada = false;
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -150,6 +150,7 @@ namespace Quarebex.BR
                 {
                     // Pages of 100 from Offset. The loop continues while a page is full, so a
                     // 100-event page is followed by one more request, which may come back empty.
+                    lst2 = new List<beEmail>();
                     string parameters = "?limit=100&startDate=" + fi.ToString("yyyy-MM-dd") + "&endDate=" + fe.ToString("yyyy-MM-dd") + "&offset=" + Offset + "&event=" + Evento + "&tags=" + Ruc;
                     // Renames "event" to "evento" everywhere in the raw text to match beEmail, and
                     // this also hits any value that contains "event".

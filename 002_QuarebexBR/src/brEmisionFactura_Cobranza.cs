@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.IO;
 
@@ -16,9 +17,8 @@ namespace Quarebex.BR
         {
             beEmisionFactura_Cobranza prReturn = new beEmisionFactura_Cobranza();
             daEmisionFactura_Cobranza objDa = new daEmisionFactura_Cobranza();
-            // The using block disposes the shared conn field, so a second call on this same
-            // instance works with a disposed connection.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -19,9 +20,8 @@ namespace Quarebex.BR
         {
             daEmisor objda = new daEmisor();
             List<beEmisor> prReturn = new List<beEmisor>();
-            // Disposing conn here leaves the instance unusable for a later call that opens the
-            // same field.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -53,7 +53,7 @@ namespace Quarebex.BR
         {
             daEmisor objda = new daEmisor();
             beLogo prReturn = new beLogo();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

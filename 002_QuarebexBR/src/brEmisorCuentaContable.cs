@@ -17,9 +17,8 @@ namespace Quarebex.BR
         public List<beCuentaContableEmisor> ListarCuentaContableEmisor(string idEmisor)
         {
             List<beCuentaContableEmisor> prReturn = new List<beCuentaContableEmisor>();
-            // The using block disposes conn at the end, so this instance cannot query again
-            // afterwards.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -18,9 +18,8 @@ namespace Quarebex.BR
         {
             daEmisorTipoOperacion objda = new daEmisorTipoOperacion();
             List<beEmisorTipoOperacion> prReturn = new List<beEmisorTipoOperacion>();
-            // The using block disposes the shared conn field, so call this once per
-            // brEmisorTipoOperacion instance.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -15,7 +15,7 @@ namespace Quarebex.BR
         public beFactura FacturaAnticipo_Obtener(string IdEmisor, string DocCliente, string TipoDocCliente, string Serie, string Numero)
         {
             beFactura entLista = new beFactura();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -4,6 +4,7 @@ using Microsoft.WindowsAzure.Storage.Blob;
 using Microsoft.WindowsAzure.Storage.Queue;
 using Microsoft.WindowsAzure.Storage.Table;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -26,7 +27,7 @@ namespace Quarebex.BR
         public async Task<List<beFacturacion>> ListarConfigFacturacion() {
             daFacturacion objSr = new daFacturacion();
             List<beFacturacion> lst = new List<beFacturacion>();
-            using (conn) {
+            using (conn = new SqlConnection(Cadena)) {
                 try {
                     conn.Open();
                     lst = await objSr.fListar(conn);
@@ -47,7 +48,7 @@ namespace Quarebex.BR
         {
             daFacturacion objSr = new daFacturacion();
             List<beHistorialFacturacion> lst = new List<beHistorialFacturacion>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -74,7 +75,7 @@ namespace Quarebex.BR
         {
             daFacturacion objSr = new daFacturacion();
             beCuentaEmisor lst = new beCuentaEmisor();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -103,7 +104,7 @@ namespace Quarebex.BR
         public async Task<List<beHistorialFacturado>> ListarHistorialFacturado(string idEmisorCliente, string FInicio, string FFin,string TipoEmisor,string razonSocialCliente) {
             daFacturacion objSr = new daFacturacion();
             List<beHistorialFacturado> lst = new List<beHistorialFacturado>();
-            using (conn) {
+            using (conn = new SqlConnection(Cadena)) {
                 try {
                     conn.Open();
                     lst = await objSr.fListaHistorialFacturado(conn, idEmisorCliente, FInicio, FFin, TipoEmisor, razonSocialCliente);
@@ -255,10 +256,11 @@ namespace Quarebex.BR
             daFacturacion objSr = new daFacturacion();
             try
             {
-                objItem = await ListarEstadoComprobante(emisor, serie, numero);
+                // No matching row leaves the empty status made above.
+                objItem = await ListarEstadoComprobante(emisor, serie, numero) ?? objItem;
                 if (!objItem.Baja && !objItem.EstadoPago && objItem.EstadoSunat )
                 {
-                    using (conn)
+                    using (conn = new SqlConnection(Cadena))
                     {
                         // The connection is opened only after the table lookup, and only when a
                         // code is actually needed.
@@ -346,7 +348,7 @@ namespace Quarebex.BR
             daReporte objSr = new daReporte();
             try
             {
-                using (conn) {
+                using (conn = new SqlConnection(Cadena)) {
                     conn.Open();
                     objLista = await objSr.ListarReporteFacturacion(conn, FechaInicio, FechaFin);
                     conn.Dispose();

@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -13,7 +14,7 @@ namespace Quarebex.BR
         {
             daFormaPago oda = new daFormaPago();
             beFormaPago formaPago = new beFormaPago();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -42,7 +43,7 @@ namespace Quarebex.BR
         {
             daFormaPago oda = new daFormaPago();
             List<beFormaPagoCuotas> lista = new List<beFormaPagoCuotas>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

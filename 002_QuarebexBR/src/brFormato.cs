@@ -4,6 +4,7 @@ using Microsoft.WindowsAzure.Storage.Blob;
 using Microsoft.WindowsAzure.Storage.Queue;
 using Newtonsoft.Json;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 
@@ -22,7 +23,7 @@ namespace Quarebex.BR
         public List<beFormato> Listar(string Ruc)
         {
             List<beFormato> objLista = new List<beFormato>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

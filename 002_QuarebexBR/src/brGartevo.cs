@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -25,7 +26,7 @@ namespace Quarebex.BR
 			List<beReporteCobranza> entidad = new List<beReporteCobranza>();
 			try
 			{
-				using (conn)
+				using (conn = new SqlConnection(Cadena))
 				{
 					conn.Open();
 					entidad = new daGartevo().Listar(conn, RucEmpresa, RucCliente.Trim());
@@ -57,7 +58,7 @@ namespace Quarebex.BR
 			List<beAerolineas> entidad = new List<beAerolineas>();
 			try
 			{
-				using (conn)
+				using (conn = new SqlConnection(Cadena))
 				{
 					conn.Open();
 					entidad = new daGartevo().Listar(conn, RucEmpresa);

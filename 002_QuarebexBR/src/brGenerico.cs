@@ -27,8 +27,8 @@ namespace Quarebex.BR
         /// Both connection strings are read once per process, when the class is first used. A
         /// missing "dbBase" or "dbBase2" entry makes type initialization fail.
         /// </summary>
-        private static readonly string Cadena = ConfigurationManager.ConnectionStrings["dbBase"].ConnectionString;
-        private static readonly string Cadena2 = ConfigurationManager.ConnectionStrings["dbBase2"].ConnectionString;
+        protected static readonly string Cadena = ConfigurationManager.ConnectionStrings["dbBase"].ConnectionString;
+        protected static readonly string Cadena2 = ConfigurationManager.ConnectionStrings["dbBase2"].ConnectionString;
 
         protected internal SqlConnection conn = new SqlConnection(Cadena);
         protected internal SqlConnection conn2 = new SqlConnection(Cadena2);
@@ -171,10 +171,10 @@ namespace Quarebex.BR
             CloudBlobClient blobClient = storageAccount.CreateCloudBlobClient();
 
             CloudBlobContainer container = blobClient.GetContainerReference(ContenedorStorage);
-            // Blocks the caller, polling every 500 ms, until the create-if-missing call reports
-            // completion. Only then is the container returned.
+            // Blocks the caller, polling every 500 ms, until the create-if-missing call ends,
+            // whether it succeeded or failed. Only then is the container returned.
             var retorno = container.CreateIfNotExistsAsync();
-            while (retorno.Status != TaskStatus.RanToCompletion)
+            while (!retorno.IsCompleted)
             {
                 Thread.Sleep(500);
             }
@@ -190,7 +190,7 @@ namespace Quarebex.BR
 
             CloudBlobContainer container = blobClient.GetContainerReference(ContenedorStorageCompras);
             var retorno = container.CreateIfNotExistsAsync();
-            while (retorno.Status != TaskStatus.RanToCompletion)
+            while (!retorno.IsCompleted)
             {
                 Thread.Sleep(500);
             }
@@ -210,15 +210,14 @@ namespace Quarebex.BR
                 var upload = blockBlob.UploadFromStreamAsync(data);
                 await upload;
                 data.Dispose();
-                return upload.Status == TaskStatus.RanToCompletion ? blockBlob.Uri : new Uri("");
+                return upload.Status == TaskStatus.RanToCompletion ? blockBlob.Uri : null;
 
             }
             catch (Exception ex)
             {
                 GuardarLog(ex, "SubirContainer");
-                // On failure, this constructs a Uri from an empty string and returns it from the
-                // catch block.
-                return new Uri("");
+                // On failure there is no blob address, so null is returned.
+                return null;
             }
         }
 
@@ -256,7 +255,7 @@ namespace Quarebex.BR
 
             CloudBlobContainer container = blobClient.GetContainerReference(ContenedorStorageQuarebexDoc);
             var retorno = container.CreateIfNotExistsAsync();
-            while (retorno.Status != TaskStatus.RanToCompletion)
+            while (!retorno.IsCompleted)
             {
                 Thread.Sleep(500);
             }
@@ -372,10 +371,9 @@ namespace Quarebex.BR
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-
+                GuardarLog(ex, "DescargaBlob");
             }
         }
 
@@ -425,10 +423,9 @@ namespace Quarebex.BR
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-
+                GuardarLog(ex, "DescargaBlobAsync");
             }
         }
 
@@ -517,7 +514,7 @@ namespace Quarebex.BR
             try
             {
                 //Creacio de la tabla en caso de que no exista
-                table.CreateIfNotExistsAsync();
+                table.CreateIfNotExistsAsync().Wait();
 
                 // InsertOrMerge keeps properties already stored that are not in dato, while
                 // InsertOrReplace above drops them.
@@ -1302,6 +1299,7 @@ namespace Quarebex.BR
                 {
                     Thread.Sleep(500);
                 }
+                valor = proceso.ExitCode == 0;
 
             }
             catch (Exception ex)
@@ -1310,8 +1308,8 @@ namespace Quarebex.BR
             }
             finally
             {
-                proceso.Close();
-                proceso.Dispose();
+                proceso?.Close();
+                proceso?.Dispose();
             }
 
             return valor;
@@ -1389,15 +1387,18 @@ namespace Quarebex.BR
                 // The payload goes to blob storage under the "fe" base and the "BUSJSON/" folder.
                 // Only its path travels through the storage queue, which keeps the queue message
                 // small.
-                SubirBlobFromStream(ObtenerContenedorQuarebexDoc(), "fe", "BUSJSON/", NombreJson, enviar); //Subir el archivo
+                if (SubirBlobFromStream(ObtenerContenedorQuarebexDoc(), "fe", "BUSJSON/", NombreJson, enviar).Result == null) //Subir el archivo
+                {
+                    throw new Exception("No se pudo subir fe/BUSJSON/" + NombreJson);
+                }
 
                 // The message body is the blob path inside the container ("fe/BUSJSON/" plus the
                 // name), so a queue consumer can fetch the JSON by that path.
                 AddMessage(QueueEsavdoc("api-bus"), "fe/BUSJSON/" + NombreJson);
 
-                // Returns 1 once the upload has been started and the queue message added, and 0 if
-                // decoding or queueing throws. Consumers read the blob path from the message text,
-                // not the content.
+                // Returns 1 once the upload has finished and the queue message added, and 0 if
+                // decoding, uploading or queueing fails. Consumers read the blob path from the
+                // message text, not the content.
                 Retorno = 1;
 
             }
@@ -1422,9 +1423,9 @@ namespace Quarebex.BR
 
             // Create the queue if it does not exist
             var retorno = queue.CreateIfNotExistsAsync();
-            // Waits, polling every 500 ms, for the create-if-missing call before checking
+            // Waits, polling every 500 ms, for the create-if-missing call to end before checking
             // existence. The queue is returned only when it is confirmed to exist, otherwise null.
-            while (retorno.Status != TaskStatus.RanToCompletion)
+            while (!retorno.IsCompleted)
             {
                 System.Threading.Thread.Sleep(500);
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Quarebex.BE;
 using Quarebex.DA;
 using Microsoft.Azure.Cosmos.Table;
@@ -22,19 +23,16 @@ namespace Quarebex.BR
             // empty.
             var filter3 = TableQuery.CombineFilters(filter, TableOperators.And, filter2);
             var query = new TableQuery<DynamicTableEntity>().Where(filter3);
-            var continuationToken = new TableContinuationToken();
-            // Only the first segment is returned; the fresh continuation token is never advanced,
-            // so rows beyond one page are not read. Result blocks until the query finishes, and
-            // failures surface wrapped in an AggregateException.
-            return CloudStorageAccount.Parse(ConexionStorage).CreateCloudTableClient().GetTableReference(tabla).ExecuteQuerySegmentedAsync(query, continuationToken).Result.Results;
+            // ExecuteQuery follows the continuation tokens, so rows beyond one segment are read
+            // too.
+            return CloudStorageAccount.Parse(ConexionStorage).CreateCloudTableClient().GetTableReference(tabla).ExecuteQuery(query).ToList();
         }
 
         public List<DynamicTableEntity> ListarTabla(string tabla, string columna, string key)
         {
             var filter = TableQuery.GenerateFilterCondition(columna, QueryComparisons.Equal, key);
             var query3 = new TableQuery<DynamicTableEntity>().Where(filter);
-            var continuationToken = new TableContinuationToken();
-            return CloudStorageAccount.Parse(ConexionStorage).CreateCloudTableClient().GetTableReference(tabla).ExecuteQuerySegmentedAsync(query3, continuationToken).Result.Results;
+            return CloudStorageAccount.Parse(ConexionStorage).CreateCloudTableClient().GetTableReference(tabla).ExecuteQuery(query3).ToList();
         }
 
         public List<DynamicTableEntity> PedidosListarRUC(string tabla, string columna, string key, string columna2, string key2)
@@ -43,8 +41,7 @@ namespace Quarebex.BR
             var filter2 = TableQuery.GenerateFilterCondition(columna2, QueryComparisons.Equal, key2);
             var filter3 = TableQuery.CombineFilters(filter, TableOperators.And, filter2);
             var query = new TableQuery<DynamicTableEntity>().Where(filter3);
-            var continuationToken = new TableContinuationToken();
-            return CloudStorageAccount.Parse(ConexionStorage).CreateCloudTableClient().GetTableReference(tabla).ExecuteQuerySegmentedAsync(query, continuationToken).Result.Results;
+            return CloudStorageAccount.Parse(ConexionStorage).CreateCloudTableClient().GetTableReference(tabla).ExecuteQuery(query).ToList();
         }
     }
 }

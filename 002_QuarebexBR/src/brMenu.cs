@@ -17,7 +17,7 @@ namespace Quarebex.BR
         {
             daMenu cntClase = new daMenu();
             List<beMenu> entLista = new List<beMenu>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -50,7 +50,7 @@ namespace Quarebex.BR
         {
             daMenu cntClase = new daMenu();
             List<beMenu> entLista = new List<beMenu>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

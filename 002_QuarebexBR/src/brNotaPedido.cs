@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Data;
 using System.IO;
 
@@ -12,7 +13,7 @@ namespace Quarebex.BR
 		{
 			beNotaPedido result = new beNotaPedido();
 			daNotaPedido objDa = new daNotaPedido();
-			using (conn)
+			using (conn = new SqlConnection(Cadena))
 			{
 				try
 				{

@@ -20,7 +20,7 @@ namespace Quarebex.BR
         {
             daProducto cntClase = new daProducto();
             List<beProducto> entLista = new List<beProducto>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -47,7 +47,7 @@ namespace Quarebex.BR
         public List<beProducto> ListarProducto(beProducto Producto, int lenPage, int nowPage)
         {
             List<beProducto> entLista = new List<beProducto>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -120,7 +120,7 @@ namespace Quarebex.BR
         public int CantidadProducto(beProducto Producto)
         {
             int CantidadProducto = 0;
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -150,7 +150,7 @@ namespace Quarebex.BR
         {
             daProducto cntClase = new daProducto();
             List<beProducto> entLista = new List<beProducto>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -18,9 +18,8 @@ namespace Quarebex.BR
         public List<beProductoCategoria> Listar(string EmisorId, string Codigo, string RubroId, int lenPage, int nowPage)
         {
             List<beProductoCategoria> entLista = new List<beProductoCategoria>();
-            // The using disposes the inherited connection field, so a second database call on the
-            // same instance would get a disposed connection.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -68,9 +67,7 @@ namespace Quarebex.BR
                 ms.Position = 0;
                 DescargaBlob(ObtenerContenedorQuarebexDoc(), ms, "PE/" + EmisorId + "/PRODUCTO", "CATEGORIAS-" + EmisorId + "-" + Sucursal + ".json");
                 ms.Position = 0;
-                // Encoding.Default is the machine's ANSI code page, so non-ASCII text decodes
-                // correctly only if the blob was written in that code page.
-                string data = new StreamReader(ms, Encoding.Default).ReadToEnd();
+                string data = new StreamReader(ms, Encoding.UTF8).ReadToEnd();
                 ms.Dispose();
                 JsonSerializerSettings settings = Settings;
                 // A JSON body of "null" deserializes to null, so an empty list is substituted.

@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -20,7 +21,7 @@ namespace Quarebex.BR
         {
             daRUC oda = new daRUC();
             beRUC ruc = new beRUC();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -49,7 +50,7 @@ namespace Quarebex.BR
         {
             daRUC oda = new daRUC();
             List<beRUC> lista = new List<beRUC>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -78,7 +79,7 @@ namespace Quarebex.BR
         {
             daRUC oda = new daRUC();
             List<beRUC> lista = new List<beRUC>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

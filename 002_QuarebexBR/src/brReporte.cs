@@ -227,7 +227,7 @@ namespace Quarebex.BR
             {
                 var lstValores = new List<beFilterConditionTableNoFiscal>();
                 // Unlike the journal export, this one filters on the storage Timestamp. Each bound
-                // is widened to the whole day, from 00:00 of Desde to 23:59 of Hasta.
+                // is widened to the whole day, from 00:00 of Desde to 23:59:59 of Hasta.
                 lstValores.Add(new beFilterConditionTableNoFiscal()
                 {
                     Columna = "Timestamp",
@@ -240,7 +240,7 @@ namespace Quarebex.BR
                     Columna = "Timestamp",
                     OComparation = "le",
                     Operator = "and",
-                    Value = Convert.ToDateTime(Convert.ToDateTime(Hasta).ToString("yyyy-MM-dd 23:59"))
+                    Value = Convert.ToDateTime(Convert.ToDateTime(Hasta).ToString("yyyy-MM-dd 23:59:59"))
                 });
 
                 dtGeneral = brStorage.ListarTablaReporte("RP" + IdEmisor + "P", lstValores);
@@ -335,7 +335,7 @@ namespace Quarebex.BR
             {
                 // The using block disposes conn when it ends, so the connection field is disposed
                 // after this call returns.
-                using (conn)
+                using (conn = new SqlConnection(Cadena))
                 {
                     conn.Open();
                     Items = daReporte.ListarReporteContaSis(conn, IdEmisor, Desde, Hasta, TipoDocumentoEmision, Serie, Numero, RazonSocial, EstadoCDR, EsBaja);
@@ -390,7 +390,7 @@ namespace Quarebex.BR
                     Columna = "Timestamp",
                     OComparation = "le",
                     Operator = "and",
-                    Value = Convert.ToDateTime(Convert.ToDateTime(FFin).ToString("yyyy-MM-dd 23:59"))
+                    Value = Convert.ToDateTime(Convert.ToDateTime(FFin).ToString("yyyy-MM-dd 23:59:59"))
                 });
 
                 // These four document-type conditions carry the "or" operator. How they combine
@@ -641,12 +641,12 @@ namespace Quarebex.BR
                         {
                             TipoDocIdentidad = item.Table.Columns.Contains("TipoDocumentoIdentidad") ? item["TipoDocumentoIdentidad"]?.ToString() ?? "" : "",
                             NroDocIdentidad = item.Table.Columns.Contains("NroDocumentoIdentidad") ? item["NroDocumentoIdentidad"]?.ToString() ?? "" : "",
-                            FEmision = item.Table.Columns.Contains("FechaEmision") && item["FechaEmision"] != null ? Convert.ToDateTime(item["FechaEmision"]).ToString("dd/MM/yyyy") : "",
+                            FEmision = item.Table.Columns.Contains("FechaEmision") && !Convert.IsDBNull(item["FechaEmision"]) ? Convert.ToDateTime(item["FechaEmision"]).ToString("dd/MM/yyyy") : "",
                             TipoDocIdentidadRemitente = item.Table.Columns.Contains("TipoDocumentoIdentidad") ? item["TipoDocumentoIdentidad"]?.ToString() ?? "" : "",
                             NroDocIdentidadRemitente = item.Table.Columns.Contains("RemitenteNumero") ? item["RemitenteNumero"]?.ToString() ?? "" : "",
                             RazonSocialRemitente = item.Table.Columns.Contains("RemitenteRazon") ? item["RemitenteRazon"]?.ToString() ?? "" : "",
                             Serie = item.Table.Columns.Contains("Serie") ? item["Serie"]?.ToString() ?? "" : "",
-                            Numero = item.Table.Columns.Contains("Numero") ? int.Parse(item["Numero"]?.ToString() ?? "0").ToString() : "",
+                            Numero = item.Table.Columns.Contains("Numero") ? int.Parse(Convert.IsDBNull(item["Numero"]) ? "0" : item["Numero"].ToString()).ToString() : "",
                             FechaInicioTraslado = item.Table.Columns.Contains("fechaTraslado") ? item["fechaTraslado"]?.ToString() ?? "" : "",
                             DocumentoRelacionado = item.Table.Columns.Contains("OtroDocumentoRelacionado") ? item["OtroDocumentoRelacionado"]?.ToString() ?? "" : "",
                             PuntoPartida = item.Table.Columns.Contains("Partida") ? item["Partida"]?.ToString() ?? "" : "",

@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -13,7 +14,7 @@ namespace Quarebex.BR
         {
             daRol oda = new daRol();
             List<beRol> lista = new List<beRol>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -46,7 +47,7 @@ namespace Quarebex.BR
             daRol oda = new daRol();
             daMenu odaMenu = new daMenu();
             List<beRol> lista = new List<beRol>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -80,7 +81,7 @@ namespace Quarebex.BR
             daRol oda = new daRol();
             daMenu odaMenu = new daMenu();
             beRol rol = new beRol();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -110,7 +111,7 @@ namespace Quarebex.BR
         {
             daRol oda = new daRol();
             List<string> lista = new List<string>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

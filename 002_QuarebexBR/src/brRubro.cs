@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -13,7 +14,7 @@ namespace Quarebex.BR
         {
             daRubro oda = new daRubro();
             List<beCatalogo> lista = new List<beCatalogo>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

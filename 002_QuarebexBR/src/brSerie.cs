@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -13,7 +14,7 @@ namespace Quarebex.BR
         {
             daSerie oda = new daSerie();
             List<beSerie> lista = new List<beSerie>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -42,7 +43,7 @@ namespace Quarebex.BR
         {
             daSerie oda = new daSerie();
             List<beSerie> lista = new List<beSerie>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -71,7 +72,7 @@ namespace Quarebex.BR
         {
             daSerie oda = new daSerie();
             Series series = new Series();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

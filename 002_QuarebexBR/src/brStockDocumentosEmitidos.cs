@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -20,7 +21,7 @@ namespace Quarebex.BR
             daStockDocumentoEmitido objda = new daStockDocumentoEmitido();
             beRespuestaStockDocumentos documentos = new beRespuestaStockDocumentos();
             // The using block disposes conn on exit, in addition to the explicit Close in finally.
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -64,6 +65,8 @@ namespace Quarebex.BR
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="09-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="100-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="101-"+fechaContratacion,OComparation="eq",Operator="or"},
+                    new beFilterConditionTableNoFiscal{Columna="RowKey",Value="102-"+fechaContratacion,OComparation="eq",Operator="or"},
+                    new beFilterConditionTableNoFiscal{Columna="RowKey",Value="103-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="104-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="105-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="20-"+fechaContratacion,OComparation="eq",Operator="or"},
@@ -191,6 +194,8 @@ namespace Quarebex.BR
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="09-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="100-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="101-"+fechaContratacion,OComparation="eq",Operator="or"},
+                    new beFilterConditionTableNoFiscal{Columna="RowKey",Value="102-"+fechaContratacion,OComparation="eq",Operator="or"},
+                    new beFilterConditionTableNoFiscal{Columna="RowKey",Value="103-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="104-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="105-"+fechaContratacion,OComparation="eq",Operator="or"},
                     new beFilterConditionTableNoFiscal{Columna="RowKey",Value="20-"+fechaContratacion,OComparation="eq",Operator="or"},

@@ -843,8 +843,8 @@ namespace Quarebex.BR
             // random, the same pair gives a different codigo on every call.
             Autenticacion respuesta = null;
 
-            //Declaramos la llave para la encriptación
-            string llaveEncriptacion = "PLACEHOLDER_ENCRYPTION_KEY_32CHR";
+            //Declaramos la llave para la encriptación (setting LlaveEncriptacion)
+            string llaveEncriptacion = System.Configuration.ConfigurationManager.AppSettings["LlaveEncriptacion"];
 
             //Encriptar
             string codigoCifrado = GenerarCodigoCifrado(rucCliente + "|" + idProveedor, llaveEncriptacion);

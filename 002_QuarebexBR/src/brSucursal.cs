@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -21,9 +22,8 @@ namespace Quarebex.BR
         {
             daSucursal odaSucursal = new daSucursal();
             List<beSucursal> lstSucursal = new List<beSucursal>(); 
-            // The using disposes conn on exit, so a second call on the same brSucursal instance
-            // reuses a disposed connection.
-            using (conn)
+            // Each call opens a fresh connection in conn, which the using block disposes.
+            using (conn = new SqlConnection(Cadena))
             {
             try
             {
@@ -60,7 +60,7 @@ namespace Quarebex.BR
         {
             daSucursal odaSucursal = new daSucursal();
             beSucursalDireccion obeSucursal = new beSucursalDireccion();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -96,7 +96,7 @@ namespace Quarebex.BR
         {
             daSucursal odaSucursal = new daSucursal();
             List<beSucursal> lstSucursal = new List<beSucursal>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {
@@ -130,7 +130,7 @@ namespace Quarebex.BR
         {
             daSucursal odaSucursal = new daSucursal();
             List<beSucursal> lst = new List<beSucursal>();
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

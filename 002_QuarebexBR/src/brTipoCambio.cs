@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.IO;
 
 namespace Quarebex.BR
@@ -16,7 +17,7 @@ namespace Quarebex.BR
             // Zero is returned both on failure and whatever the data layer gives for no rate, so
             // callers dividing or multiplying by it must check for zero.
             decimal monto = 0;
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                 {

@@ -1,6 +1,7 @@
 using Quarebex.BE;
 using Quarebex.DA;
 using System;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 
 namespace Quarebex.BR
@@ -16,7 +17,7 @@ namespace Quarebex.BR
             daTipoCambioSunat odaTipoCambioSunat = new daTipoCambioSunat();
             List<beTipoCambio> Lst= new List<beTipoCambio>();
             // There is no finally here; closing relies only on the using disposing conn.
-            using (conn)
+            using (conn = new SqlConnection(Cadena))
             {
                 try
                    {

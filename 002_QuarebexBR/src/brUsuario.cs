@@ -77,9 +77,6 @@ namespace Quarebex.BR
             {
                 conn.Open();
                 objUsuario = odaUsuario.ObtenerPorCorreo(correo, emisorId, conn);
-                // Disposing before Close leaves the State check in finally with nothing open to
-                // close.
-                conn.Dispose();
                 conn.Close();
             }
             catch (Exception ex)

@@ -62,9 +62,9 @@ namespace Quarebex.DA
                         while (reader.Read())
                         {
                             objDepartamento = new beDepartamento();
-                            // Region codes are not trimmed, while province CodigoDepartamento is;
-                            // padded region codes would leave their provinces unattached.
-                            objDepartamento.Codigo = reader.IsDBNull(reader.GetOrdinal("Depa_IdDepartamento")) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("Depa_IdDepartamento")));
+                            // Trimmed like province CodigoDepartamento, so padded region codes
+                            // still match their provinces.
+                            objDepartamento.Codigo = reader.IsDBNull(reader.GetOrdinal("Depa_IdDepartamento")) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("Depa_IdDepartamento"))).TrimEnd();
                             objDepartamento.Descripcion = reader.IsDBNull(reader.GetOrdinal("Depa_Descripcion")) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("Depa_Descripcion")));
 
                             lstDepartamento.Add(objDepartamento);

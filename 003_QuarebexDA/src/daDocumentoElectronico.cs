@@ -59,12 +59,10 @@ namespace Quarebex.DA
                            // value that is not purely numeric throws FormatException. GuiaObtener
                            // reads the same column as an int instead.
                            _beDocumentoElectronico.Numero =  oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("Numero")) ? 0 : Convert.ToInt32(oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("Numero")));
-                            // "hh" is the 12-hour clock and the format has no AM/PM marker, so
-                            // 14:05:09 and 02:05:09 both become "02:05:09". The "/" takes the
-                            // current culture's date separator, so the text varies with the
-                            // machine's regional settings.
-                            _beDocumentoElectronico.FechaEmision = DBNull.Value.Equals(oSqlDataReader["FechaEmision"]) ? "" : ((DateTime)oSqlDataReader["FechaEmision"]).ToString("M/d/yyyy hh:mm:ss");
-                            _beDocumentoElectronico.FechaVencimiento = DBNull.Value.Equals(oSqlDataReader["FechaVencimiento"]) ? "" : ((DateTime)oSqlDataReader["FechaVencimiento"]).ToString("M/d/yyyy hh:mm:ss");
+                            // "HH" is the 24-hour clock. The "/" takes the current culture's date
+                            // separator, so the text varies with the machine's regional settings.
+                            _beDocumentoElectronico.FechaEmision = DBNull.Value.Equals(oSqlDataReader["FechaEmision"]) ? "" : ((DateTime)oSqlDataReader["FechaEmision"]).ToString("M/d/yyyy HH:mm:ss");
+                            _beDocumentoElectronico.FechaVencimiento = DBNull.Value.Equals(oSqlDataReader["FechaVencimiento"]) ? "" : ((DateTime)oSqlDataReader["FechaVencimiento"]).ToString("M/d/yyyy HH:mm:ss");
                             _beDocumentoElectronico.Moneda = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("Moneda")) ? "" : oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("Moneda"));
                             _beDocumentoElectronico.ClienteRazonSocial = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("ClienteRazonSocial")) ? "" : oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("ClienteRazonSocial"));
                             _beDocumentoElectronico.ClienteDocumento = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("ClienteDocumento")) ? "" : oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("ClienteDocumento"));
@@ -112,10 +110,10 @@ namespace Quarebex.DA
                             _beDocumentoElectronicoDetalle.Descuento = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("Descuento")) ? 0 : Convert.ToDouble(oSqlDataReader.GetDecimal(oSqlDataReader.GetOrdinal("Descuento")));
                             _beDocumentoElectronicoDetalle.MontoDescuento = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("MontoDescuento")) ? 0 : Convert.ToDouble(oSqlDataReader.GetDecimal(oSqlDataReader.GetOrdinal("MontoDescuento")));
                             _beDocumentoElectronicoDetalle.unidadMedida65 = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("unidadMedida65")) ? "" : oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("unidadMedida65"));
-                            _beDocumentoElectronicoDetalle.PorcentajeOtroCargo = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("OtroCargo")) ? 0 : oSqlDataReader.GetDecimal(oSqlDataReader.GetOrdinal("OtroCargo"));
+                            _beDocumentoElectronicoDetalle.PorcentajeOtroCargo = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("PorcentajeOtroCargo")) ? 0 : oSqlDataReader.GetDecimal(oSqlDataReader.GetOrdinal("PorcentajeOtroCargo"));
                             _beDocumentoElectronicoDetalle.CodigoDescuento = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("CodigoDescuento")) ? "" : oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("CodigoDescuento"));
                             _beDocumentoElectronicoDetalle.CodigoOtroCargo = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("CodigoOtroCargo")) ? "" : oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("CodigoOtroCargo"));
-                            _beDocumentoElectronicoDetalle.OtroCargo = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("PorcentajeOtroCargo")) ? 0 : Convert.ToDouble(oSqlDataReader.GetDecimal(oSqlDataReader.GetOrdinal("PorcentajeOtroCargo")));
+                            _beDocumentoElectronicoDetalle.OtroCargo = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("OtroCargo")) ? 0 : Convert.ToDouble(oSqlDataReader.GetDecimal(oSqlDataReader.GetOrdinal("OtroCargo")));
                             _beDocumentoElectronicoDetalle.PrecioUnitarioIcbper = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("PrecioUnitarioIcbper")) ? 0 : oSqlDataReader.GetDecimal(oSqlDataReader.GetOrdinal("PrecioUnitarioIcbper"));
 
                             _beDocumentoElectronico.Detalle.Add(_beDocumentoElectronicoDetalle);
@@ -294,7 +292,7 @@ namespace Quarebex.DA
                             // Numero is unboxed directly to Int32, so the column must come back as
                             // int here. Any other type throws InvalidCastException.
                             _beDocumentoElectronico.Numero = DBNull.Value.Equals(oSqlDataReader["Numero"]) ? 0 : (Int32)oSqlDataReader["Numero"];
-                            _beDocumentoElectronico.FechaEmision = DBNull.Value.Equals(oSqlDataReader["FechaEmision"]) ? "" : ((DateTime)oSqlDataReader["FechaEmision"]).ToString("M/d/yyyy hh:mm:ss");
+                            _beDocumentoElectronico.FechaEmision = DBNull.Value.Equals(oSqlDataReader["FechaEmision"]) ? "" : ((DateTime)oSqlDataReader["FechaEmision"]).ToString("M/d/yyyy HH:mm:ss");
                             _beDocumentoElectronico.ClienteRazonSocial = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("ClienteRazonSocial")) ? "" : oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("ClienteRazonSocial"));
                             _beDocumentoElectronico.ClienteDocumento = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("ClienteDocumento")) ? "" : oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("ClienteDocumento"));
                             _beDocumentoElectronico.ClienteTipoDocumento = oSqlDataReader.IsDBNull(oSqlDataReader.GetOrdinal("ClienteTipoDocumento")) ? "" : oSqlDataReader.GetString(oSqlDataReader.GetOrdinal("ClienteTipoDocumento"));

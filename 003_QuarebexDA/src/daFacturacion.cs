@@ -158,7 +158,7 @@ namespace Quarebex.DA
                             _beFacturacion.FacturacionEspecial = (!x.IsDBNull(x.GetOrdinal("Emis_FacturacionEspecial")) && x.GetBoolean(x.GetOrdinal("Emis_FacturacionEspecial"))) ? true : false;
 
                             _beFacturacion.IndicadorEmisionEscala = !x.IsDBNull(x.GetOrdinal("Emis_IndicadorEmisionEscala")) && x.GetBoolean(x.GetOrdinal("Emis_IndicadorEmisionEscala")) ? true : false;
-                            _beFacturacion.Emis_LinkAnalitica = !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("Emis_LinkAnalitica")));
+                            _beFacturacion.Emis_LinkAnalitica = !x.IsDBNull(x.GetOrdinal("Emis_LinkAnalitica")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("Emis_LinkAnalitica")));
 
                             _beFacturacion.EsWeb = !x.IsDBNull(x.GetOrdinal("Emis_EsWeb")) && x.GetBoolean(x.GetOrdinal("Emis_EsWeb")) ? true : false;
                             _beFacturacion.EsApi = !x.IsDBNull(x.GetOrdinal("Emis_EsApi")) && x.GetBoolean(x.GetOrdinal("Emis_EsApi")) ? true : false;
@@ -170,11 +170,11 @@ namespace Quarebex.DA
                             // Each report flag is true only when its column holds non-empty text.
                             // The column's content is not kept.
                             _beFacturacion.ReporteCierreTurno = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteCierreTurno")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteCierreTurno")));
-                            _beFacturacion.ReporteVentaBtnVenta = !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnVenta")));
-                            _beFacturacion.ReporteVentaBtnStarSoft = !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoft")));
-                            _beFacturacion.ReporteVentaBtnConcar = !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnConcar")));
-                            _beFacturacion.ReporteVentaBtnContasis = !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnContasis")));
-                            _beFacturacion.ReporteVentaBtnContaSisDetallado = !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnContaSisDetallado")));
+                            _beFacturacion.ReporteVentaBtnVenta = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnVenta")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnVenta")));
+                            _beFacturacion.ReporteVentaBtnStarSoft = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoft")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoft")));
+                            _beFacturacion.ReporteVentaBtnConcar = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnConcar")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnConcar")));
+                            _beFacturacion.ReporteVentaBtnContasis = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnContasis")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnContasis")));
+                            _beFacturacion.ReporteVentaBtnContaSisDetallado = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnContaSisDetallado")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnContaSisDetallado")));
                             _beFacturacion.ReporteVentaBtnStarSoftVentas = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoftVentas")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoftVentas")));
                             _beFacturacion.ReporteVentaBtnStarSoftActualizado = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoftActualizado")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoftActualizado")));
                             _beFacturacion.ReporteVentaBtnDetalladoPlacaFono = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnDetalladoPlacaFono")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnDetalladoPlacaFono")));

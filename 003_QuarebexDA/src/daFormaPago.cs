@@ -46,9 +46,8 @@ namespace Quarebex.DA
                             // The decimal amount becomes a double, which can lose exactness on
                             // large or many-decimal values; NULL maps to 0.
                             oBeFormaPago.MontoPendientePago = (reader.IsDBNull(reader.GetOrdinal("Fact_MontoPendientePago"))) ? 0 : Convert.ToDouble(reader.GetDecimal(reader.GetOrdinal("Fact_MontoPendientePago")));
-                            // The date is written in "yyyy/M/d hh:mm:ss" with a 12-hour hour and
-                            // no AM/PM marker, so 14:05 and 02:05 both give "02:05:00".
-                            oBeFormaPago.FechaPago = (DBNull.Value.Equals(reader["Fact_FechaPago"])) ? "" : ((DateTime)reader["Fact_FechaPago"]).ToString("yyyy/M/d hh:mm:ss");
+                            // The date is written in "yyyy/M/d HH:mm:ss", with a 24-hour hour.
+                            oBeFormaPago.FechaPago = (DBNull.Value.Equals(reader["Fact_FechaPago"])) ? "" : ((DateTime)reader["Fact_FechaPago"]).ToString("yyyy/M/d HH:mm:ss");
                             // Unlike the other columns there is no DBNull check here, so a NULL
                             // Fact_PagoCuotas throws.
                             oBeFormaPago.PagoCuotas = reader.GetBoolean(reader.GetOrdinal("Fact_PagoCuotas"));
@@ -83,10 +82,9 @@ namespace Quarebex.DA
                             oFormaPagoCuota.Numero = (reader.IsDBNull(reader.GetOrdinal("Fact_numero"))) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("Fact_numero")));
                             oFormaPagoCuota.IdCuota = (reader.IsDBNull(reader.GetOrdinal("Fact_IdCuota"))) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("Fact_IdCuota")));
                             oFormaPagoCuota.MontoPagoCuota = (reader.IsDBNull(reader.GetOrdinal("Fact_MontoPagoCuota"))) ? 0 : Convert.ToDouble(reader.GetDecimal(reader.GetOrdinal("Fact_MontoPagoCuota")));
-                            // Uses a dash format, unlike the slash format in fObtener, and "hh" is
-                            // also the 12-hour hour, so consumers must not assume one date layout
-                            // across both methods.
-                            oFormaPagoCuota.FechaPagoCuota = (DBNull.Value.Equals(reader["Fact_FechaPagoCuota"])) ? "" : ((DateTime)reader["Fact_FechaPagoCuota"]).ToString("yyyy-MM-dd hh:mm:ss");
+                            // Uses a dash format, unlike the slash format in fObtener, so consumers
+                            // must not assume one date layout across both methods.
+                            oFormaPagoCuota.FechaPagoCuota = (DBNull.Value.Equals(reader["Fact_FechaPagoCuota"])) ? "" : ((DateTime)reader["Fact_FechaPagoCuota"]).ToString("yyyy-MM-dd HH:mm:ss");
                             oListFormaPagoCuota.Add(oFormaPagoCuota);
                         }
                 }

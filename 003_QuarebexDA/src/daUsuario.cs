@@ -12,8 +12,7 @@ namespace Quarebex.DA
     public class daUsuario
     {
         /// <summary>
-        /// Failures are swallowed here, so an error returns an empty or partly filled list instead
-        /// of throwing. The other methods rethrow.
+        /// Errors reach the caller, as in the other methods.
         /// </summary>
         public List<beUsuario> Listar(string emisorId, SqlConnection cn)
         {
@@ -57,6 +56,7 @@ namespace Quarebex.DA
             }
             catch (Exception ex)
             {
+                throw;
             }
             return usuarios;
         }

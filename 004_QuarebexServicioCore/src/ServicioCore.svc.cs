@@ -17,7 +17,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beRUC> ListarRazonsocial(string RazonSocial)
@@ -28,7 +28,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beRUC> Ruc_Listar(string Ruc)
@@ -39,7 +39,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCampoAdicional> CampoAdicional_Listar(string Ruc, string IdRubro, string TipoDocumentoEmision, string EsDetalleString)
@@ -51,7 +51,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo01_Listar()
@@ -62,7 +62,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo01_ListarReferenciaNota()
@@ -73,7 +73,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo01_ListarReferenciaRetencion()
@@ -84,7 +84,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo02_Listar()
@@ -95,7 +95,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo03_Listar()
@@ -106,7 +106,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo05_Listar()
@@ -117,7 +117,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo04_Listar()
@@ -128,7 +128,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogoAdd> Catalogo06_Listar()
@@ -139,7 +139,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogoDetalle> Catalogo07_Listar()
@@ -150,7 +150,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo08_Listar()
@@ -161,7 +161,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo09_Listar()
@@ -172,7 +172,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo10_Listar()
@@ -183,7 +183,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo12_Listar()
@@ -194,7 +194,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo14_Listar()
@@ -205,7 +205,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo16_Listar()
@@ -216,7 +216,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo17_Listar()
@@ -227,7 +227,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo18_Listar()
@@ -238,7 +238,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo20_Listar()
@@ -249,7 +249,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo21_Listar()
@@ -260,7 +260,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogoTasa> Catalogo22_Listar()
@@ -271,7 +271,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogoTasa> Catalogo23_Listar()
@@ -282,7 +282,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo51_Listar()
@@ -293,7 +293,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo52_Listar()
@@ -304,7 +304,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo53_Listar()
@@ -315,7 +315,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo54_Listar()
@@ -326,7 +326,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo55_Listar()
@@ -337,7 +337,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo59_Listar()
@@ -348,7 +348,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo61_Listar()
@@ -359,7 +359,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo62_Listar()
@@ -370,7 +370,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo63_Listar()
@@ -381,7 +381,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo64_Listar()
@@ -392,7 +392,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo65_Listar()
@@ -403,7 +403,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> CatalogoD37_Listar()
@@ -414,7 +414,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public decimal TipoCambio_Obtener(string Fecha, string Moneda)
@@ -425,7 +425,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beTipoCambio> TipoCambioSunat_Obtener(string Fecha, string Moneda)
@@ -436,7 +436,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beSerie> SerieUsuario_Listar(string Ruc, string UsuarioId, string TipoDocumento)
@@ -447,7 +447,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beSerie> SerieEmisor_Listar(string Ruc, string TipoDocumento)
@@ -458,7 +458,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beDocumento> Documento_Listar(string Ruc)
@@ -469,7 +469,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beDashboard Documento_Dashboard(string Ruc, string TipoDocumento)
@@ -480,7 +480,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beClienteDashboard> Cliente_Dashboard(string Ruc)
@@ -491,7 +491,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beEstadoCdr> Lista_EstadoCdr(string Ruc)
@@ -502,7 +502,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beSucursal> SucursalUsuario_Listar(string Ruc, string UsuarioId)
@@ -513,7 +513,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beSucursal> SucursalEmisor_Listar(string Ruc)
@@ -524,7 +524,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beDocumentoAdicional Documento_ComunicacionBaja(string Ruc, string TipoDocumento, string Serie, string Numero)
@@ -535,7 +535,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<ProductoList> ObtenerDetalleBaja(string Ruc, string TipoDocumento, string Serie, string Numero)
@@ -546,7 +546,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beDocumentoAdicional Documento_Percepcion(string Ruc, string TipoDocumento, string Serie, string Numero)
@@ -557,7 +557,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beReporteVenta Documento_Ventas(string Ruc, string TipoDocumento, string FechaInicio, string FechaFin, string Serie, string Numero, string RazonSocial, string Estado, string EstadoCDR, string IndicePagina, string CantidadRegistro)
@@ -568,7 +568,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beDocumentoElectronico DocumentoElectronico_Obtener(string Ruc, string TipoDocumento, string Serie, string Numero)
@@ -579,7 +579,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public DateTime DocumentoElectronico_UltimaFecha(string Ruc, string TipoDocumento, string Serie)
@@ -590,7 +590,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public string DocumentoElectronico_UltimaFechaString(string Ruc, string TipoDocumento, string Serie)
@@ -603,7 +603,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public Boolean DocumentoElectronico_PercepcionAplicada(string Ruc, string TipoDocumento, string Serie, string Numero)
@@ -614,7 +614,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -626,7 +626,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beEmisor> Emisor_Listar()
@@ -637,7 +637,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beEmisorTipoOperacion> EmisorTipoOperacion_Listar(string IdEmisor, string Ca01Id)
@@ -648,7 +648,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beLogo Emisor_ObtenerLogo(string Ruc)
@@ -659,7 +659,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beDepartamento> Ubigeo_Listar()
@@ -670,7 +670,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<bePuerto> Puerto_Listar()
@@ -681,7 +681,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beProducto> Producto_Listar(string Ruc, string Rubro, string Sede, string Descripcion, string Codigo)
@@ -692,7 +692,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beProducto> ProductoCat_Listar(string Ruc, string Rubro, string Sede)
@@ -703,7 +703,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> CodigoProductoSunat_Listar(string Codigo)
@@ -714,7 +714,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beCliente Cliente_Obtener(string IdEmisor, string RucCliente, string TipoDocumentoCliente)
@@ -725,7 +725,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCliente2> Cliente_Listar(string DocEmisor, string TipoDocEmisor, string DbName)
@@ -736,7 +736,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCliente> Cliente_ListarStorage(string DocEmisor, string TipoDocEmisor)
@@ -747,7 +747,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beClienteStorage> Cliente_ListarJson(string DocEmisor, string Usuario, string TipoDocEmisor)
@@ -762,7 +762,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCondicionPago> CondicionPago_Listar(string IdEmisor, string Descripcion)
@@ -773,7 +773,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -785,7 +785,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beProductoCategoria> InventarioProductoCategoria_Listar_Sucursal(string EmisorId, string Sucursal)
@@ -796,7 +796,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beProducto> InventarioProducto_Listar(string Ruc, string CodigoInventario, string CodigoSunat, string Rubro, string Sede, string Descripcion, string Afectacion, string Unidad, string lenPage, string nowPage)
@@ -816,7 +816,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beProductoStorage> InventarioProducto_Listar_Sucursal(string Ruc, string CodigoSucursal)
@@ -827,7 +827,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beVehiculoStorage> ListarVehiculo(string ruc) {
@@ -837,7 +837,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beConductorStorage> ListarConductor(string ruc)
@@ -848,7 +848,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beStock InventarioStock_Obtener(string IdEmisor, string Sucursal, string IdProducto)
@@ -859,7 +859,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<JsonStockProducto> JsonInventarioObtenerStock(string IdEmisor, string Sucursal)
@@ -870,7 +870,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<ReduccionStock> ReduccionStock_Obtener(string IdEmisor, string Sucursal, string IdProducto)
@@ -881,7 +881,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public int InventarioProducto_Cantidad(string Ruc, string CodigoInventario, string CodigoSunat, string Rubro, string Sede, string Descripcion, string Afectacion, string Unidad)
@@ -901,7 +901,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beFormato> Listar(string Ruc)
@@ -912,7 +912,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beFactura FacturaAnticipo_Obtener(string IdEmisor, string DocCliente, string TipoDocCliente, string Serie, string Numero)
@@ -923,7 +923,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beBoleta BoletaAnticipo_Obtener(string IdEmisor, string DocCliente, string TipoDocCliente, string Serie, string Numero)
@@ -934,7 +934,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beAgencia> Agencia_Listar(string Aerolinea)
@@ -945,7 +945,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beImpuestoAerolinea> ImpuestoAerolinea_Listar()
@@ -956,7 +956,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -968,7 +968,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beEmailEstadistica> Email_EstadisticaListar(string Ruc, string FechaI, string FechaF)
@@ -979,7 +979,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -991,7 +991,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beReporteCompra Documento_Compradb(string RucCliente, string FechaInicio, string FechaFin, string tipoFecha, string nombreProveedor)
@@ -1002,7 +1002,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beReporteCompra Documento_CompraUltimasEmisionesdb(string RucCliente, string Cantidad)
@@ -1013,7 +1013,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beReporteCompra Documento_CompraPreView(string RucCliente)
@@ -1024,7 +1024,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1036,7 +1036,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1048,7 +1048,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beArchivoDescarga CompraPreViewDescarga(string RucCliente, string IdEmail, string NombreArchivo, string Extension)
@@ -1059,7 +1059,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beArchivoDescarga CompraTrashDescarga(string RucCliente, string IdEmail, string Nombre, string Extension)
@@ -1070,7 +1070,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1082,7 +1082,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1094,7 +1094,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1106,7 +1106,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1118,7 +1118,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1130,7 +1130,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1140,7 +1140,7 @@ namespace Quarebex.Servicio.Core
                 return new brComanda().ComandaObtener(Ruc, Serie, Numero);
             }
             catch (Exception ex) {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1152,7 +1152,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1165,7 +1165,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1177,7 +1177,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1189,7 +1189,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1201,7 +1201,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1213,7 +1213,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1225,7 +1225,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public System.Collections.Generic.List<beMenu> Menu_Listar(string Ruc)
@@ -1236,7 +1236,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public System.Collections.Generic.List<beReporteDocumentoElectronicoConcar> ListarReporteConcarv2(string IdEmisor, string Desde, string Hasta)
@@ -1247,7 +1247,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public System.Collections.Generic.List<beReporteConcarV2> ListarReporteUsuariosConcar(string IdEmisor, string Desde, string Hasta)
@@ -1258,7 +1258,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public beFormaPago FormaPago_Obtener(string Ruc, string TipoDocumento, string Serie, string Numero)
@@ -1269,7 +1269,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beFormaPagoCuotas> FormaPagoCuotas_Obtener(string Ruc, string TipoDocumento, string Serie, string Numero)
@@ -1280,7 +1280,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public string PdfObtener(string nombreArchivo, string emisorId, string Pais, string Anio, string Mes, string Dia, string tipoDoc)
@@ -1291,7 +1291,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public string XmlObtener(string nombreArchivo, string emisorId, string Pais, string Anio, string Mes, string Dia, string tipoDoc)
@@ -1302,7 +1302,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public string CdrObtener(string nombreArchivo, string emisorId, string Pais, string Anio, string Mes, string Dia, string tipoDoc)
@@ -1313,7 +1313,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public string RecuperarContrasena(string ruc, string usuario, string correo, out bool seEnvioCorreo)
@@ -1453,7 +1453,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public bool ClientesActualizados(string Ruc, string TipoDoc, string Usuario)
@@ -1464,7 +1464,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public string DocumentoObtenerJson(string nombreArchivo, string emisorId, string Pais, string Anio, string Mes, string Dia, string tipoDoc)
@@ -1495,7 +1495,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1515,7 +1515,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public bool RegistrarDuplicado(string ruc, string serie, string numero, string seguimiento)
@@ -1526,7 +1526,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
 
         }
@@ -1538,7 +1538,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
 
         }
@@ -1550,7 +1550,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
 
         }
@@ -1563,7 +1563,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCategoriaInventario> ObteneCategoriaInventario(string emisor_id,string sede) {
@@ -1573,7 +1573,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCategoriaInventario> ObteneCategoriaInventarioCarta(string emisor_id, string sede)
@@ -1584,7 +1584,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beProductoStorage> ObtenerInventarioCatalogo(string emisor_id, string sede_id)
@@ -1593,7 +1593,7 @@ namespace Quarebex.Servicio.Core
                 return new brInventarioCatalogo().ObtenerCatalogo(emisor_id, sede_id);
             }catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beRegistroQr> ListarQr(string emisorId, string sede_id) {
@@ -1626,7 +1626,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public string PdfComandaObtener(string ticket, string emisorId, string Anio, string Mes, string Dia, string tipoDoc) {
@@ -1670,7 +1670,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public List<beCatalogo> Catalogo_Estado() {
@@ -1680,7 +1680,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
         public async Task<EstadoComprobante> ObtenerCodigoPago(string accion, string pais, string emisor, string tipoDocumento, string serie, string numero) {
@@ -1760,7 +1760,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1771,7 +1771,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
 
@@ -1820,7 +1820,7 @@ namespace Quarebex.Servicio.Core
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.InnerException.ToString());
+                throw new FaultException((ex.InnerException ?? ex).Message);
             }
         }
     }

@@ -161,8 +161,8 @@ namespace Quarebex.Tests
         public void Ubigeo_Listar_NestsDistrictsInProvincesInDepartmentsAndDropsOrphans()
         {
             string d = Datos.Nuevo("D", 8), p = Datos.Nuevo("P", 8), x1 = Datos.Nuevo("X", 8), x2 = Datos.Nuevo("Y", 8), x3 = Datos.Nuevo("Z", 8);
-            Datos.Sql("insert into dbo.departamento (depa_iddepartamento, depa_descripcion) values (@p0, 'DEPARTAMENTO PRUEBA')", d);
-            Datos.Sql("insert into dbo.provincia (prov_idprovincia, prov_descripcion, depa_iddepartamento) values (@p0, 'PROVINCIA PRUEBA', @p1)", p, d);
+            Datos.Sql("insert into dbo.departamento (depa_iddepartamento, depa_descripcion) values (@p0 || '  ', 'DEPARTAMENTO PRUEBA')", d);
+            Datos.Sql("insert into dbo.provincia (prov_idprovincia, prov_descripcion, depa_iddepartamento) values (@p0, 'PROVINCIA PRUEBA', @p1 || '  ')", p, d);
             Datos.Sql("insert into dbo.distrito (dist_iddistrito, dist_descripcion, prov_idprovincia) values (@p0, 'DISTRITO UNO', @p3), (@p1, 'DISTRITO DOS  ', @p3 || '  '), (@p2, 'HUERFANO', @p3 || 'Z')", x1, x2, x3, p);
 
             var departamentos = new ServicioCore().Ubigeo_Listar();

@@ -26,9 +26,9 @@ namespace Quarebex.Tests
         public void Cliente_Obtener_TakesADniMissingFromTheIssuersFileFromTheSharedDniFile()
         {
             string ruc = Datos.Nuevo("20", 11), dni = Datos.Nuevo("4", 8);
-            Datos.Blob(C, $"fe/DNI/{dni.Substring(0, 4)}.json", "[{\"DNI\":\"" + dni + "\",\"Nombre\":\"ROSA QUISPE\"}]");
+            Datos.Blob(C, $"fe/DNI/{dni.Substring(0, 4)}.json", "[{\"DNI\":\"" + dni + "\",\"Nombre\":\"ROSA QUISPE ÑAUPA\"}]");
 
-            Assert.Equal("ROSA QUISPE", new ServicioCore().Cliente_Obtener(ruc, dni, "1").Nombre);
+            Assert.Equal("ROSA QUISPE ÑAUPA", new ServicioCore().Cliente_Obtener(ruc, dni, "1").Nombre);
         }
 
         [Fact]
@@ -73,11 +73,13 @@ namespace Quarebex.Tests
         {
             string ruc = Datos.Nuevo("20", 11);
             Datos.Blob(C, $"fe/CLIENTES/{ruc}/6/{ruc}-6-2010.json", "[" + Cliente("20100066603", "ACME SAC") + "]");
-            Datos.Blob(C, $"fe/CLIENTES/{ruc}/1/{ruc}-1-4000.json", "[" + Cliente("40000001", "JUAN") + "," + Cliente("40000002", "ANA") + "]");
+            Datos.Blob(C, $"fe/CLIENTES/{ruc}/1/{ruc}-1-4000.json", "[" + Cliente("40000001", "JUAN") + "," + Cliente("40000002", "ANA MUÑOZ") + "]");
+            Datos.Blob(C, $"fe/CLIENTES/{ruc}/1/{ruc}-1-4001.json", "");
 
             var lista = new ServicioCore().Cliente_ListarStorage(ruc, "6");
 
             Assert.Equal(new[] { "20100066603", "40000001", "40000002" }, lista.Select(c => c.Codigo).OrderBy(x => x));
+            Assert.Contains(lista, c => c.Nombre == "ANA MUÑOZ");
         }
 
         [Fact]

@@ -243,7 +243,7 @@ namespace Quarebex.Tests
             Assert.Equal(cantidad, r.Count);
             var f = r.Single(x => x.Serie == "F001");
             Assert.Equal("F00100000015", f.Nro01);
-            Assert.Equal("36.75", f.BaseImponible);
+            Assert.Equal("31.25", f.BaseImponible);
             Assert.Equal("Papel", f.Glosa);
         }
 
@@ -263,6 +263,11 @@ namespace Quarebex.Tests
                 var entrada = Assert.Single(zip.Entries);
                 Assert.Equal(carpeta + "20600000001-01-F001-15.xml", entrada.FullName);
                 Assert.Equal("<Invoice>15</Invoice>", new StreamReader(entrada.Open()).ReadToEnd());
+            }
+            string mesAnterior = DateTime.UtcNow.AddMonths(-1).ToString("01MMyyyy");
+            using (var zip = new ZipArchive(new MemoryStream(new ServicioCore().DescargarMasivo(ruc, "xml", mesAnterior, hoy).ArchivoZip)))
+            {
+                Assert.Equal(carpeta + "20600000001-01-F001-15.xml", Assert.Single(zip.Entries).FullName);
             }
         }
     }

@@ -52,13 +52,14 @@ namespace Quarebex.Tests
             Total(id, "I", "1000", 21.6m);
             Datos.Sql("insert into dbo.documento_electronico_impuesto (doce_id, dede_item, deim_codigo, deim_monto, deim_moneda, deim_afectacion, deim_porcentaje) values (@p0, 1, '1000', 18, 'PEN', '10', 18), (@p0, 2, '1000', 3.6, 'PEN', '10', 18)", id);
             Datos.Sql("insert into dbo.documento_electronico_cargo (doce_id, deca_codigocargo, deca_factornumerico, deca_monto, deca_basemonto) values (@p0, '02', 0.05, 6, 120)", id);
+            Datos.Sql("update dbo.documento_electronico_detalle set dede_otrocargo = 5, dede_porcentajeotrocargo = 10 where doce_id = @p0 and dede_item = 2", id);
 
             var doc = new ServicioCore().DocumentoElectronico_Obtener(ruc, "01", "F001", "15");
 
             Assert.True(doc.EstadoComprobante);
             Assert.Equal(id, doc.Id);
             Assert.Equal(15, doc.Numero);
-            Assert.Equal("3/5/2024 02:30:00", doc.FechaEmision);
+            Assert.Equal("3/5/2024 14:30:00", doc.FechaEmision);
             Assert.Equal(120, doc.Gravado);
             Assert.Equal(21.6, doc.IGV);
             Assert.Equal(0, doc.Exportacion);
@@ -66,6 +67,7 @@ namespace Quarebex.Tests
             Assert.Equal(118, doc.Detalle[0].PrecioVenta);
             Assert.Equal(new[] { 18.0, 3.6 }, doc.Detalle.Select(d => d.IGV));
             Assert.Equal("10", doc.Detalle[1].AfectacionIGV);
+            Assert.Equal((5.0, 10m), (doc.Detalle[1].OtroCargo, doc.Detalle[1].PorcentajeOtroCargo));
             Assert.Equal("02", doc.CodigoDescuentoGlobal);
             Assert.Equal(6m, doc.MontoDescuentoGlobal);
             int exportacion = Doc(ruc, "01", "F001", 16, new DateTime(2024, 3, 5));
@@ -255,7 +257,7 @@ namespace Quarebex.Tests
 
             Assert.Equal("Credito", forma.FormaPago);
             Assert.Equal(1180, forma.MontoPendientePago);
-            Assert.Equal("2024/4/5 03:00:00", forma.FechaPago);
+            Assert.Equal("2024/4/5 15:00:00", forma.FechaPago);
             Assert.True(forma.PagoCuotas);
             Assert.Null(new ServicioCore().FormaPago_Obtener(ruc, "01", "F001", "13").FormaPago);
         }
@@ -269,7 +271,7 @@ namespace Quarebex.Tests
             var cuotas = new ServicioCore().FormaPagoCuotas_Obtener(ruc, "01", "F001", "12");
 
             Assert.Equal(new[] { "Cuota001", "Cuota002" }, cuotas.Select(c => c.IdCuota));
-            Assert.Equal("2024-04-05 12:00:00", cuotas[0].FechaPagoCuota);
+            Assert.Equal("2024-04-05 00:00:00", cuotas[0].FechaPagoCuota);
             Assert.Equal(590, cuotas[1].MontoPagoCuota);
         }
     }

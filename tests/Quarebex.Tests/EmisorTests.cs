@@ -57,6 +57,9 @@ namespace Quarebex.Tests
 
             Assert.Equal("AQID", logo.Estandar);
             Assert.Equal("", logo.RepresentacionImpresa);
+            var emisor = new Quarebex.BR.brEmisor();
+            emisor.Listar();
+            Assert.Equal("AQID", emisor.ObtenerLogo(ruc).Estandar);
         }
 
         [Fact]
@@ -83,6 +86,8 @@ namespace Quarebex.Tests
 
             Assert.Equal("OC:ORDEN DE COMPRA", string.Join(",", cabecera.Select(c => c.Codigo + ":" + c.Nombre)));
             Assert.Equal("PLACA", Assert.Single(detalle).Codigo);
+            var falla = Assert.Throws<System.ServiceModel.FaultException>(() => new ServicioCore().CampoAdicional_Listar(ruc, "5", "01", "quizas"));
+            Assert.DoesNotContain(" at ", falla.Message);
         }
 
         private static string Configuracion(string estilo)

@@ -74,13 +74,16 @@ namespace Quarebex.Tests
             Stock("STOCKPLAN" + ruc, "99", "20240101", 1);
             Stock("STOCKPLAN" + ruc, "01", "20230101", 40);
             Stock("STOCKPLAN" + ruc + "API", "01", "20240101", 4);
+            Stock("STOCKPLAN" + ruc, "102", "20240101", 3);
+            Stock("STOCKPLAN" + ruc + "API", "103", "20240101", 2);
 
             var stock = new ServicioCore().ListarStockDocEmitidos(ruc).Result;
 
             Assert.Equal(9, stock.Factura);
             Assert.Equal(2, stock.Boleta);
             Assert.Equal(1, stock.DocumentoCobranza);
-            Assert.Equal(12, stock.TotalDocumentoEmitidos);
+            Assert.Equal((3, 2), (stock.Comanda, stock.OrdenCompra));
+            Assert.Equal(17, stock.TotalDocumentoEmitidos);
             Assert.Equal("100", stock.DocumentosAdquiridos);
             Assert.Equal("2024-01-01", stock.FechaFacturacion);
             Assert.Equal("2024-12-31", stock.FechaVencimientoContrato);
@@ -128,6 +131,10 @@ namespace Quarebex.Tests
             Assert.Equal(0, cuenta.EmisionesWeb.TotalApi);
             Assert.Equal(4, cuenta.EmisionesApi.TotalApi);
             Assert.Equal(4, cuenta.EmisionesApi.Boleta);
+            string sinConfiguracion = Emisor("100");
+            Stock("STOCKPLAN" + sinConfiguracion, "102", "20240101", 3);
+            var otra = new ServicioCore().ObtenerCuentaEmisor(sinConfiguracion).Result;
+            Assert.Equal(("EMPRESA " + sinConfiguracion, false, 3), (otra.RazonSocial, otra.ReporteVentaBtnConcar, otra.EmisionesWeb.Comanda));
         }
 
         [Fact]
@@ -255,11 +262,14 @@ namespace Quarebex.Tests
         }
 
         [Fact]
-        public void ObtenerCodigoPago_UnknownInvoice_GivesNothing()
+        public void ObtenerCodigoPago_UnknownInvoice_GivesAStatusWithoutCode()
         {
             var servicio = new ServicioCore();
 
-            Assert.Null(servicio.ObtenerCodigoPago("1", "PE", Datos.Nuevo("20", 11), "01", "F001", "9").Result);
+            var estado = servicio.ObtenerCodigoPago("1", "PE", Datos.Nuevo("20", 11), "01", "F001", "9").Result;
+            Assert.NotNull(estado);
+            Assert.Null(estado.CodigoPago);
+            Assert.False(estado.EstadoSunat);
             Assert.Null(servicio.ObtenerCodigoPago("1", "PE", Datos.Nuevo("20", 11), "01", "F001", "nueve").Result.CodigoPago);
         }
 

@@ -109,7 +109,16 @@ namespace Quarebex.Tests
             var lista = new ServicioCore().PedidosListarEstado(ruc, estado);
 
             Assert.Equal(esperados, Tickets(lista));
-            if (esperados == "T3") Assert.Equal(new DateTime(2024, 3, 5, 12, 0, 0).ToString(), lista[0].FechaInicio);
+            if (esperados == "T3") Assert.Equal(new DateTime(2024, 3, 5, 11, 0, 0).ToString(), lista[0].FechaInicio);
+        }
+
+        [Fact]
+        public void PedidosListarMesa_ReadsTheRowsPastTheFirstSegment()
+        {
+            string ruc = Datos.Nuevo("20", 11);
+            for (int i = 1; i <= 1001; i++) Pedido(ruc, "T" + i, "001", 5, "ABIERTO", new DateTime(2024, 3, 5, 15, 0, 0));
+
+            Assert.Equal(1001, new ServicioCore().PedidosListarMesa(ruc, "5").Count);
         }
 
         [Fact]

@@ -161,6 +161,8 @@ namespace Quarebex.Tests
             File.WriteAllText($"{carpeta}/R-{local}.zip", "local.zip");
             foreach (var f in new[] { ".pdf", ".xml", ".json" }) Datos.Blob(C, $"fe/PE/{ruc}/2024/03/05/01/{nube.ToUpper()}/{nube}{f}", "nube" + f);
             Datos.Blob(C, $"fe/PE/{ruc}/2024/03/05/01/{nube.ToUpper()}/R-{nube}.zip", "nube.zip");
+            File.WriteAllText($"{carpeta}/{local}.json", "localñ.json");
+            Datos.Blob(C, $"fe/PE/{ruc}/2024/03/05/01/{nube.ToUpper()}/{nube}.json", "nubeñ.json");
             var s = new ServicioCore();
 
             foreach (var n in new[] { local, nube })
@@ -169,7 +171,7 @@ namespace Quarebex.Tests
                 Assert.Equal(B64(origen + ".pdf"), s.PdfObtener(n, ruc, "PE", "2024", "03", "05", "01"));
                 Assert.Equal(B64(origen + ".xml"), s.XmlObtener(n, ruc, "PE", "2024", "03", "05", "01"));
                 Assert.Equal(B64(origen + ".zip"), s.CdrObtener(n, ruc, "PE", "2024", "03", "05", "01"));
-                Assert.Equal(origen + ".json", s.DocumentoObtenerJson(n, ruc, "PE", "2024", "03", "05", "01"));
+                Assert.Equal(origen + "ñ.json", s.DocumentoObtenerJson(n, ruc, "PE", "2024", "03", "05", "01"));
             }
         }
 
