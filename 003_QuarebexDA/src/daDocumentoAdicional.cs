@@ -174,17 +174,17 @@ namespace Quarebex.DA
                 oSqlCommand.Parameters.Add("@Cat01", SqlDbType.VarChar).Value = TipoDocumento.Trim();
                 // An empty or blank Serie is sent as NULL, which lets the procedure treat the
                 // filter as not given. The same rule applies to Numero and RazonSocial.
-                oSqlCommand.Parameters.Add("@Serie", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(Serie.Trim()) ? (object)Serie.Trim() : (object)DBNull.Value;
-                oSqlCommand.Parameters.Add("@Numero", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(Numero.Trim()) ? (object)Numero.Trim() : (object)DBNull.Value;
+                oSqlCommand.Parameters.Add("@Serie", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(Serie.Trim()) ? (object)Serie.Trim() : DBNull.Value;
+                oSqlCommand.Parameters.Add("@Numero", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(Numero.Trim()) ? (object)Numero.Trim() : DBNull.Value;
                 // Expects the date as ddMMyyyy digits with no separators. Positions 0-1 are the
                 // day, 2-3 the month, and everything from position 4 on is the year. A shorter
                 // string or non-digits throw, and an impossible day or month makes the DateTime
                 // constructor throw ArgumentOutOfRangeException. An empty or null string sends
                 // NULL.
-                oSqlCommand.Parameters.Add("@FInicio", SqlDbType.DateTime).Value = string.IsNullOrEmpty(FechaInicio) ? DBNull.Value : (object)new DateTime((int)Convert.ToInt16(FechaInicio.Remove(0, 4)), (int)Convert.ToInt16(FechaInicio.Substring(2, 2)), (int)Convert.ToInt16(FechaInicio.Remove(2)));
+                oSqlCommand.Parameters.Add("@FInicio", SqlDbType.DateTime).Value = string.IsNullOrEmpty(FechaInicio) ? DBNull.Value : (object)new DateTime(Convert.ToInt16(FechaInicio.Remove(0, 4)), Convert.ToInt16(FechaInicio.Substring(2, 2)), Convert.ToInt16(FechaInicio.Remove(2)));
                 // Uses the same ddMMyyyy parsing as the start date.
-                oSqlCommand.Parameters.Add("@FFin", SqlDbType.DateTime).Value = string.IsNullOrEmpty(FechaFin) ? DBNull.Value : (object)new DateTime((int)Convert.ToInt16(FechaFin.Remove(0, 4)), (int)Convert.ToInt16(FechaFin.Substring(2, 2)), (int)Convert.ToInt16(FechaFin.Remove(2)));
-                oSqlCommand.Parameters.Add("@RazonSocial", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(RazonSocial.Trim()) ? (object)RazonSocial.Trim() : (object)DBNull.Value;
+                oSqlCommand.Parameters.Add("@FFin", SqlDbType.DateTime).Value = string.IsNullOrEmpty(FechaFin) ? DBNull.Value : (object)new DateTime(Convert.ToInt16(FechaFin.Remove(0, 4)), Convert.ToInt16(FechaFin.Substring(2, 2)), Convert.ToInt16(FechaFin.Remove(2)));
+                oSqlCommand.Parameters.Add("@RazonSocial", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(RazonSocial.Trim()) ? (object)RazonSocial.Trim() : DBNull.Value;
                 oSqlCommand.Parameters.Add("@Estado", SqlDbType.VarChar).Value = Estado.Trim();
                 // EstadoCDR is passed as a string to an Int parameter, so the provider converts it
                 // at execution time. Text that is not numeric fails when the command runs, not

@@ -23,11 +23,11 @@ namespace Quarebex.DA
                 oSqlCommand.CommandType = CommandType.StoredProcedure;
                 oSqlCommand.Parameters.Add("@Ruc", SqlDbType.VarChar).Value = Ruc.Trim();
                 oSqlCommand.Parameters.Add("@Cat01", SqlDbType.VarChar).Value = TipoDocumento.Trim();
-                oSqlCommand.Parameters.Add("@Serie", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(Serie.Trim()) ? (object)Serie.Trim() : (object)DBNull.Value;
-                oSqlCommand.Parameters.Add("@Numero", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(Numero.Trim()) ? (object)Numero.Trim() : (object)DBNull.Value;
+                oSqlCommand.Parameters.Add("@Serie", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(Serie.Trim()) ? (object)Serie.Trim() : DBNull.Value;
+                oSqlCommand.Parameters.Add("@Numero", SqlDbType.VarChar).Value = !string.IsNullOrEmpty(Numero.Trim()) ? (object)Numero.Trim() : DBNull.Value;
                 // Same ddMMyyyy dates as daDocumentoAdicional.fVentas.
-                oSqlCommand.Parameters.Add("@FInicio", SqlDbType.DateTime).Value = string.IsNullOrEmpty(FechaInicio) ? DBNull.Value : (object)new DateTime((int)Convert.ToInt16(FechaInicio.Remove(0, 4)), (int)Convert.ToInt16(FechaInicio.Substring(2, 2)), (int)Convert.ToInt16(FechaInicio.Remove(2)));
-                oSqlCommand.Parameters.Add("@FFin", SqlDbType.DateTime).Value = string.IsNullOrEmpty(FechaFin) ? DBNull.Value : (object)new DateTime((int)Convert.ToInt16(FechaFin.Remove(0, 4)), (int)Convert.ToInt16(FechaFin.Substring(2, 2)), (int)Convert.ToInt16(FechaFin.Remove(2)));
+                oSqlCommand.Parameters.Add("@FInicio", SqlDbType.DateTime).Value = string.IsNullOrEmpty(FechaInicio) ? DBNull.Value : (object)new DateTime(Convert.ToInt16(FechaInicio.Remove(0, 4)), Convert.ToInt16(FechaInicio.Substring(2, 2)), Convert.ToInt16(FechaInicio.Remove(2)));
+                oSqlCommand.Parameters.Add("@FFin", SqlDbType.DateTime).Value = string.IsNullOrEmpty(FechaFin) ? DBNull.Value : (object)new DateTime(Convert.ToInt16(FechaFin.Remove(0, 4)), Convert.ToInt16(FechaFin.Substring(2, 2)), Convert.ToInt16(FechaFin.Remove(2)));
                 oSqlCommand.Parameters.Add("@Estado", SqlDbType.VarChar).Value = Estado.Trim();
                 oSqlCommand.Parameters.Add("@EstadoCDR", SqlDbType.Int).Value = EstadoCDR;
                 if (!string.IsNullOrEmpty(IndicePagina)) oSqlCommand.Parameters.Add("@IndicePagina", SqlDbType.Int).Value = IndicePagina;
