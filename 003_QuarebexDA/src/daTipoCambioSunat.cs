@@ -79,12 +79,12 @@ namespace Quarebex.DA
                 // returns list as it stands at that point.
                 try
                 {
-                    WebClient x = new WebClient();
+                    WebClient client = new WebClient();
                     // This is a process-wide setting. It must be in place before DownloadData
                     // opens the connection, and it also applies to later requests elsewhere in the
                     // process.
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                    byte[] dataBytes = x.DownloadData(ConfigurationManager.AppSettings["Url.TipoCambioXml"]);
+                    byte[] dataBytes = client.DownloadData(ConfigurationManager.AppSettings["Url.TipoCambioXml"]);
                     string html = Encoding.UTF8.GetString(dataBytes);
 
                     // Drops a fixed 39 characters from the start before parsing, whatever the
@@ -100,14 +100,14 @@ namespace Quarebex.DA
                         xmlDocument.LoadXml(html);
                         // Only the first fecha, compra and venta elements are read. A missing one
                         // throws and ends in the catch.
-                        string d1 = xmlDocument.GetElementsByTagName("fecha").Item(0).InnerText;
-                        string v1 = xmlDocument.GetElementsByTagName("compra").Item(0).InnerText;
-                        string vv1 = xmlDocument.GetElementsByTagName("venta").Item(0).InnerText;
+                        string fecha_ = xmlDocument.GetElementsByTagName("fecha").Item(0).InnerText;
+                        string compra_ = xmlDocument.GetElementsByTagName("compra").Item(0).InnerText;
+                        string venta_ = xmlDocument.GetElementsByTagName("venta").Item(0).InnerText;
 
                         // Today's rate is the one published with yesterday's date. Any other
                         // publication date falls back to the stored rate.
-                        if (new DateTime(ayo, mes, dia).AddDays(-1) == Convert.ToDateTime(d1))
-                            list.Add(new beTipoCambio() { Compra = Convert.ToDecimal(v1), Dia = new DateTime(ayo, mes, dia).ToString("dd/MM/yyyy"), Venta = Convert.ToDecimal(vv1) });
+                        if (new DateTime(ayo, mes, dia).AddDays(-1) == Convert.ToDateTime(fecha_))
+                            list.Add(new beTipoCambio() { Compra = Convert.ToDecimal(compra_), Dia = new DateTime(ayo, mes, dia).ToString("dd/MM/yyyy"), Venta = Convert.ToDecimal(venta_) });
                         else
                         {
                             // Unlike the other currency branch, an empty stored result here stays
@@ -181,9 +181,9 @@ namespace Quarebex.DA
 
                 try
                 {
-                    WebClient x = new WebClient();
+                    WebClient client = new WebClient();
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                    byte[] dataBytes = x.DownloadData(ConfigurationManager.AppSettings["Url.TipoCambioHtml"]);
+                    byte[] dataBytes = client.DownloadData(ConfigurationManager.AppSettings["Url.TipoCambioHtml"]);
                     string html = Encoding.UTF8.GetString(dataBytes);
 
                     HtmlDocument htmlDocumentloadHTML = new HtmlDocument();
