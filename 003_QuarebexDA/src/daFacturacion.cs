@@ -22,38 +22,38 @@ namespace Quarebex.DA
         public async Task<List<beFacturacion>> fListar(SqlConnection oConnection)
         {
             List<beFacturacion> _beFacturacionList = new List<beFacturacion>();
-            beFacturacion o;
+            beFacturacion oEntidad;
             using (SqlCommand oCommand = new SqlCommand("dbo.uspServicio_ListarFacturacionConfigEmisor", oConnection))
             {
                 oCommand.CommandType = CommandType.StoredProcedure;
                 // The HasRows check only skips the loop. With no rows the empty list is returned
                 // unchanged.
-                using (var x = await oCommand.ExecuteReaderAsync())
+                using (var dr = await oCommand.ExecuteReaderAsync())
                 {
-                    if (x.HasRows)
+                    if (dr.HasRows)
                     {
-                        while (x.Read())
+                        while (dr.Read())
                         {
-                            o = new beFacturacion();
-                            o.idEmisor = (x.IsDBNull(x.GetOrdinal("Emis_IdEmisor")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_IdEmisor"))));
-                            o.razonSocial = (x.IsDBNull(x.GetOrdinal("Emis_RazonSocial")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_RazonSocial"))));
-                            o.CantidadDocumento = (x.IsDBNull(x.GetOrdinal("Emis_CantidadDocumento")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_CantidadDocumento"))));
+                            oEntidad = new beFacturacion();
+                            oEntidad.idEmisor = (dr.IsDBNull(dr.GetOrdinal("Emis_IdEmisor")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_IdEmisor"))));
+                            oEntidad.razonSocial = (dr.IsDBNull(dr.GetOrdinal("Emis_RazonSocial")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_RazonSocial"))));
+                            oEntidad.CantidadDocumento = (dr.IsDBNull(dr.GetOrdinal("Emis_CantidadDocumento")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_CantidadDocumento"))));
                             // Trim also runs on the "" fallback, which is harmless. Padding from
                             // the stored value is removed so callers can compare it.
-                            o.CuotaDocumento = (x.IsDBNull(x.GetOrdinal("Emis_CuotaDocumento")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_CuotaDocumento")))).Trim();
-                            o.TipoPlan = (x.IsDBNull(x.GetOrdinal("Emis_TipoPlan")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_TipoPlan"))));
-                            o.MonedaDocumento = (x.IsDBNull(x.GetOrdinal("Emis_MonedaDocumento")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_MonedaDocumento"))));
+                            oEntidad.CuotaDocumento = (dr.IsDBNull(dr.GetOrdinal("Emis_CuotaDocumento")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_CuotaDocumento")))).Trim();
+                            oEntidad.TipoPlan = (dr.IsDBNull(dr.GetOrdinal("Emis_TipoPlan")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_TipoPlan"))));
+                            oEntidad.MonedaDocumento = (dr.IsDBNull(dr.GetOrdinal("Emis_MonedaDocumento")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_MonedaDocumento"))));
                             // Convert.ToString on a DateTime uses the current thread culture. The
                             // text format therefore depends on the server culture, not on a fixed
                             // pattern.
-                            o.FechaFacturacion = (x.IsDBNull(x.GetOrdinal("Emis_FechaFacturacion")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("Emis_FechaFacturacion"))));
+                            oEntidad.FechaFacturacion = (dr.IsDBNull(dr.GetOrdinal("Emis_FechaFacturacion")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("Emis_FechaFacturacion"))));
                             // Same culture dependence for the decimal separator. A cost of 10.50
                             // may come out as "10,50".
-                            o.CostoPlan = (x.IsDBNull(x.GetOrdinal("Emis_CostoPlan")) ? "" : Convert.ToString(x.GetDecimal(x.GetOrdinal("Emis_CostoPlan"))).Trim());
+                            oEntidad.CostoPlan = (dr.IsDBNull(dr.GetOrdinal("Emis_CostoPlan")) ? "" : Convert.ToString(dr.GetDecimal(dr.GetOrdinal("Emis_CostoPlan"))).Trim());
                             // The bit column becomes the text "True" or "False", or "" when it is
                             // NULL.
-                            o.FacturacionEspecial = (x.IsDBNull(x.GetOrdinal("Emis_FacturacionEspecial")) ? "" : Convert.ToString(x.GetBoolean(x.GetOrdinal("Emis_FacturacionEspecial"))));
-                            _beFacturacionList.Add(o);
+                            oEntidad.FacturacionEspecial = (dr.IsDBNull(dr.GetOrdinal("Emis_FacturacionEspecial")) ? "" : Convert.ToString(dr.GetBoolean(dr.GetOrdinal("Emis_FacturacionEspecial"))));
+                            _beFacturacionList.Add(oEntidad);
                         }
                     }
                 }
@@ -70,35 +70,35 @@ namespace Quarebex.DA
         public async Task<List<beHistorialFacturacion>> fListarHistorial(SqlConnection oConnection, string idEmisor)
         {
             List<beHistorialFacturacion> _beFacturacionList = new List<beHistorialFacturacion>();
-            beHistorialFacturacion o;
+            beHistorialFacturacion oEntidad;
             using (SqlCommand oCommand = new SqlCommand("dbo.uspServicio_ListarHistorialFacturacionConfig", oConnection))
             {
                 oCommand.CommandType = CommandType.StoredProcedure;
                 oCommand.Parameters.AddWithValue("@p_idEmisor", idEmisor);
-                using (var x = await oCommand.ExecuteReaderAsync())
+                using (var dr = await oCommand.ExecuteReaderAsync())
                 {
-                    if (x.HasRows)
+                    if (dr.HasRows)
                     {
-                        while (x.Read())
+                        while (dr.Read())
                         {
-                            o = new beHistorialFacturacion();
-                            o.RUC = (x.IsDBNull(x.GetOrdinal("RUC")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("RUC"))));
-                            o.Hist_CantidadDocumento = (x.IsDBNull(x.GetOrdinal("Hist_CantidadDocumento")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Hist_CantidadDocumento"))));
-                            o.Hist_CuotaDocumento = (x.IsDBNull(x.GetOrdinal("Hist_CuotaDocumento")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Hist_CuotaDocumento")))).Trim();
-                            o.Hist_TipoPlan = (x.IsDBNull(x.GetOrdinal("Hist_TipoPlan")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Hist_TipoPlan"))));
-                            o.Hist_MonedaDocumento = (x.IsDBNull(x.GetOrdinal("Hist_MonedaDocumento")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Hist_MonedaDocumento"))));
+                            oEntidad = new beHistorialFacturacion();
+                            oEntidad.RUC = (dr.IsDBNull(dr.GetOrdinal("RUC")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("RUC"))));
+                            oEntidad.Hist_CantidadDocumento = (dr.IsDBNull(dr.GetOrdinal("Hist_CantidadDocumento")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Hist_CantidadDocumento"))));
+                            oEntidad.Hist_CuotaDocumento = (dr.IsDBNull(dr.GetOrdinal("Hist_CuotaDocumento")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Hist_CuotaDocumento")))).Trim();
+                            oEntidad.Hist_TipoPlan = (dr.IsDBNull(dr.GetOrdinal("Hist_TipoPlan")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Hist_TipoPlan"))));
+                            oEntidad.Hist_MonedaDocumento = (dr.IsDBNull(dr.GetOrdinal("Hist_MonedaDocumento")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Hist_MonedaDocumento"))));
                             // Unlike fListar, this date is fixed to the yyyy-MM-dd pattern, so it
                             // does not vary with culture.
-                            o.Hist_FechaFacturacion = (x.IsDBNull(x.GetOrdinal("Hist_FechaFacturacion")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("Hist_FechaFacturacion")).ToString("yyyy-MM-dd")));
-                            o.Hist_CostoPlan = (x.IsDBNull(x.GetOrdinal("Hist_CostoPlan")) ? "" : Convert.ToString(x.GetDecimal(x.GetOrdinal("Hist_CostoPlan"))).Trim());
+                            oEntidad.Hist_FechaFacturacion = (dr.IsDBNull(dr.GetOrdinal("Hist_FechaFacturacion")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("Hist_FechaFacturacion")).ToString("yyyy-MM-dd")));
+                            oEntidad.Hist_CostoPlan = (dr.IsDBNull(dr.GetOrdinal("Hist_CostoPlan")) ? "" : Convert.ToString(dr.GetDecimal(dr.GetOrdinal("Hist_CostoPlan"))).Trim());
                             // A NULL flag counts as false, so the property is always a real bool.
-                            o.Hist_FacturacionEspecial = (!x.IsDBNull(x.GetOrdinal("Hist_FacturacionEspecial")) && x.GetBoolean(x.GetOrdinal("Hist_FacturacionEspecial")) == true) ? true : false;
+                            oEntidad.Hist_FacturacionEspecial = (!dr.IsDBNull(dr.GetOrdinal("Hist_FacturacionEspecial")) && dr.GetBoolean(dr.GetOrdinal("Hist_FacturacionEspecial")) == true) ? true : false;
                             // The modification date keeps the culture-dependent default format,
                             // unlike the billing date two lines above.
-                            o.Hist_FechaModificacion = (x.IsDBNull(x.GetOrdinal("Hist_FechaModificacion")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("Hist_FechaModificacion"))));
-                            o.Hist_UsuarioModificacion = (x.IsDBNull(x.GetOrdinal("Hist_UsuarioModificacion")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Hist_UsuarioModificacion"))));
+                            oEntidad.Hist_FechaModificacion = (dr.IsDBNull(dr.GetOrdinal("Hist_FechaModificacion")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("Hist_FechaModificacion"))));
+                            oEntidad.Hist_UsuarioModificacion = (dr.IsDBNull(dr.GetOrdinal("Hist_UsuarioModificacion")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Hist_UsuarioModificacion"))));
 
-                            _beFacturacionList.Add(o);
+                            _beFacturacionList.Add(oEntidad);
                         }
                     }
                 }
@@ -119,82 +119,82 @@ namespace Quarebex.DA
             {
                 oCommand.CommandType = CommandType.StoredProcedure;
                 oCommand.Parameters.AddWithValue("@p_idEmisor", idEmisor);
-                using (var x = await oCommand.ExecuteReaderAsync())
+                using (var dr = await oCommand.ExecuteReaderAsync())
                 {
-                    if (x.HasRows)
+                    if (dr.HasRows)
                     {
-                        while (x.Read())
+                        while (dr.Read())
                         {
                             _beFacturacion = new beCuentaEmisor();
-                            _beFacturacion.RazonSocial = (x.IsDBNull(x.GetOrdinal("Emis_RazonSocial")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_RazonSocial"))));
-                            _beFacturacion.EsEmisionFacil = (!x.IsDBNull(x.GetOrdinal("Emis_ServicioEmisionFacil")) && x.GetBoolean(x.GetOrdinal("Emis_ServicioEmisionFacil")) == true) ? true : false;
-                            _beFacturacion.EsMassiveFile = !x.IsDBNull(x.GetOrdinal("Emis_MassiveFiles")) && x.GetBoolean(x.GetOrdinal("Emis_MassiveFiles")) ? true : false;
+                            _beFacturacion.RazonSocial = (dr.IsDBNull(dr.GetOrdinal("Emis_RazonSocial")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_RazonSocial"))));
+                            _beFacturacion.EsEmisionFacil = (!dr.IsDBNull(dr.GetOrdinal("Emis_ServicioEmisionFacil")) && dr.GetBoolean(dr.GetOrdinal("Emis_ServicioEmisionFacil")) == true) ? true : false;
+                            _beFacturacion.EsMassiveFile = !dr.IsDBNull(dr.GetOrdinal("Emis_MassiveFiles")) && dr.GetBoolean(dr.GetOrdinal("Emis_MassiveFiles")) ? true : false;
 
                             // A NULL user count becomes 0, not "".
-                            _beFacturacion.Cant_Usuario = x.IsDBNull(x.GetOrdinal("emis_cantUsuario")) ? 0 : x.GetInt32(x.GetOrdinal("emis_cantUsuario"));
+                            _beFacturacion.Cant_Usuario = dr.IsDBNull(dr.GetOrdinal("emis_cantUsuario")) ? 0 : dr.GetInt32(dr.GetOrdinal("emis_cantUsuario"));
 
-                            _beFacturacion.ServicioInventario = !x.IsDBNull(x.GetOrdinal("Emis_ServicioInventario")) && x.GetBoolean(x.GetOrdinal("Emis_ServicioInventario")) ? true : false;
+                            _beFacturacion.ServicioInventario = !dr.IsDBNull(dr.GetOrdinal("Emis_ServicioInventario")) && dr.GetBoolean(dr.GetOrdinal("Emis_ServicioInventario")) ? true : false;
 
                             // This column is read as text, but the quota on the next line is read
                             // as a decimal. The two columns must keep those SQL types or the typed
                             // getters throw InvalidCastException.
-                            _beFacturacion.CantidadDocumento = x.IsDBNull(x.GetOrdinal("Emis_CantidadDocumento")) ? "" : x.GetString(x.GetOrdinal("Emis_CantidadDocumento"));
-                            _beFacturacion.CuotaDocumento = x.IsDBNull(x.GetOrdinal("Emis_CuotaDocumento")) ? "" : Convert.ToString(x.GetDecimal(x.GetOrdinal("Emis_CuotaDocumento")));
-                            _beFacturacion.CantidadDocumentoEmitido = (x.IsDBNull(x.GetOrdinal("Emis_CantidadDocumentoEmitido")) ? "" : x.GetString(x.GetOrdinal("Emis_CantidadDocumentoEmitido")));
-                            _beFacturacion.TipoPlan = x.IsDBNull(x.GetOrdinal("Emis_TipoPlan")) ? "" : x.GetString(x.GetOrdinal("Emis_TipoPlan"));
-                            _beFacturacion.MonedaDocumento = x.IsDBNull(x.GetOrdinal("Emis_MonedaDocumento")) ? "" : x.GetString(x.GetOrdinal("Emis_MonedaDocumento"));
-                            _beFacturacion.FechaFacturacion = (x.IsDBNull(x.GetOrdinal("Emis_FechaFacturacion")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("Emis_FechaFacturacion"))));
-                            _beFacturacion.IndicadorGuia = (!x.IsDBNull(x.GetOrdinal("Emis_IndicadorGuia")) && x.GetBoolean(x.GetOrdinal("Emis_IndicadorGuia"))) ? true : false;
+                            _beFacturacion.CantidadDocumento = dr.IsDBNull(dr.GetOrdinal("Emis_CantidadDocumento")) ? "" : dr.GetString(dr.GetOrdinal("Emis_CantidadDocumento"));
+                            _beFacturacion.CuotaDocumento = dr.IsDBNull(dr.GetOrdinal("Emis_CuotaDocumento")) ? "" : Convert.ToString(dr.GetDecimal(dr.GetOrdinal("Emis_CuotaDocumento")));
+                            _beFacturacion.CantidadDocumentoEmitido = (dr.IsDBNull(dr.GetOrdinal("Emis_CantidadDocumentoEmitido")) ? "" : dr.GetString(dr.GetOrdinal("Emis_CantidadDocumentoEmitido")));
+                            _beFacturacion.TipoPlan = dr.IsDBNull(dr.GetOrdinal("Emis_TipoPlan")) ? "" : dr.GetString(dr.GetOrdinal("Emis_TipoPlan"));
+                            _beFacturacion.MonedaDocumento = dr.IsDBNull(dr.GetOrdinal("Emis_MonedaDocumento")) ? "" : dr.GetString(dr.GetOrdinal("Emis_MonedaDocumento"));
+                            _beFacturacion.FechaFacturacion = (dr.IsDBNull(dr.GetOrdinal("Emis_FechaFacturacion")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("Emis_FechaFacturacion"))));
+                            _beFacturacion.IndicadorGuia = (!dr.IsDBNull(dr.GetOrdinal("Emis_IndicadorGuia")) && dr.GetBoolean(dr.GetOrdinal("Emis_IndicadorGuia"))) ? true : false;
                             // NULL guide and collection-document costs become 0, not "".
-                            _beFacturacion.CostoGuia = (x.IsDBNull(x.GetOrdinal("Emis_CostoPlanGuia")) ? 0 : x.GetDecimal(x.GetOrdinal("Emis_CostoPlanGuia")));
-                            _beFacturacion.FechaFacturacionGuia = (x.IsDBNull(x.GetOrdinal("Emis_FechaFacturacionGuia")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("Emis_FechaFacturacionGuia"))));
-                            _beFacturacion.MonedaGuia = (x.IsDBNull(x.GetOrdinal("Emis_MonedaGuia")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_MonedaGuia"))));
-                            _beFacturacion.IndicadorDocCobranza = (!x.IsDBNull(x.GetOrdinal("Emis_IndicadorDocCobranza")) && x.GetBoolean(x.GetOrdinal("Emis_IndicadorDocCobranza"))) ? true : false;
-                            _beFacturacion.CostoPlanDocCobranza = (x.IsDBNull(x.GetOrdinal("Emis_CostoPlanDocCobranza")) ? 0 : x.GetDecimal(x.GetOrdinal("Emis_CostoPlanDocCobranza")));
-                            _beFacturacion.FechaFacturacionDocCobranza = (x.IsDBNull(x.GetOrdinal("Emis_FechaFacturacionDocCobranza")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("Emis_FechaFacturacionDocCobranza"))));
-                            _beFacturacion.MonedaDocCobranza = (x.IsDBNull(x.GetOrdinal("Emis_MonedaDocCobranza")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_MonedaDocCobranza"))));
-                            _beFacturacion.IndicadorPlanOse = (!x.IsDBNull(x.GetOrdinal("Emis_IndicadorPlanOse")) && x.GetBoolean(x.GetOrdinal("Emis_IndicadorPlanOse"))) ? true : false;
-                            _beFacturacion.TipoPlanOse = (x.IsDBNull(x.GetOrdinal("Emis_TipoPlanOse")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_TipoPlanOse"))));
-                            _beFacturacion.FacturacionEspecial = (!x.IsDBNull(x.GetOrdinal("Emis_FacturacionEspecial")) && x.GetBoolean(x.GetOrdinal("Emis_FacturacionEspecial"))) ? true : false;
+                            _beFacturacion.CostoGuia = (dr.IsDBNull(dr.GetOrdinal("Emis_CostoPlanGuia")) ? 0 : dr.GetDecimal(dr.GetOrdinal("Emis_CostoPlanGuia")));
+                            _beFacturacion.FechaFacturacionGuia = (dr.IsDBNull(dr.GetOrdinal("Emis_FechaFacturacionGuia")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("Emis_FechaFacturacionGuia"))));
+                            _beFacturacion.MonedaGuia = (dr.IsDBNull(dr.GetOrdinal("Emis_MonedaGuia")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_MonedaGuia"))));
+                            _beFacturacion.IndicadorDocCobranza = (!dr.IsDBNull(dr.GetOrdinal("Emis_IndicadorDocCobranza")) && dr.GetBoolean(dr.GetOrdinal("Emis_IndicadorDocCobranza"))) ? true : false;
+                            _beFacturacion.CostoPlanDocCobranza = (dr.IsDBNull(dr.GetOrdinal("Emis_CostoPlanDocCobranza")) ? 0 : dr.GetDecimal(dr.GetOrdinal("Emis_CostoPlanDocCobranza")));
+                            _beFacturacion.FechaFacturacionDocCobranza = (dr.IsDBNull(dr.GetOrdinal("Emis_FechaFacturacionDocCobranza")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("Emis_FechaFacturacionDocCobranza"))));
+                            _beFacturacion.MonedaDocCobranza = (dr.IsDBNull(dr.GetOrdinal("Emis_MonedaDocCobranza")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_MonedaDocCobranza"))));
+                            _beFacturacion.IndicadorPlanOse = (!dr.IsDBNull(dr.GetOrdinal("Emis_IndicadorPlanOse")) && dr.GetBoolean(dr.GetOrdinal("Emis_IndicadorPlanOse"))) ? true : false;
+                            _beFacturacion.TipoPlanOse = (dr.IsDBNull(dr.GetOrdinal("Emis_TipoPlanOse")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_TipoPlanOse"))));
+                            _beFacturacion.FacturacionEspecial = (!dr.IsDBNull(dr.GetOrdinal("Emis_FacturacionEspecial")) && dr.GetBoolean(dr.GetOrdinal("Emis_FacturacionEspecial"))) ? true : false;
 
-                            _beFacturacion.IndicadorEmisionEscala = !x.IsDBNull(x.GetOrdinal("Emis_IndicadorEmisionEscala")) && x.GetBoolean(x.GetOrdinal("Emis_IndicadorEmisionEscala")) ? true : false;
-                            _beFacturacion.Emis_LinkAnalitica = !x.IsDBNull(x.GetOrdinal("Emis_LinkAnalitica")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("Emis_LinkAnalitica")));
+                            _beFacturacion.IndicadorEmisionEscala = !dr.IsDBNull(dr.GetOrdinal("Emis_IndicadorEmisionEscala")) && dr.GetBoolean(dr.GetOrdinal("Emis_IndicadorEmisionEscala")) ? true : false;
+                            _beFacturacion.Emis_LinkAnalitica = !dr.IsDBNull(dr.GetOrdinal("Emis_LinkAnalitica")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("Emis_LinkAnalitica")));
 
-                            _beFacturacion.EsWeb = !x.IsDBNull(x.GetOrdinal("Emis_EsWeb")) && x.GetBoolean(x.GetOrdinal("Emis_EsWeb")) ? true : false;
-                            _beFacturacion.EsApi = !x.IsDBNull(x.GetOrdinal("Emis_EsApi")) && x.GetBoolean(x.GetOrdinal("Emis_EsApi")) ? true : false;
+                            _beFacturacion.EsWeb = !dr.IsDBNull(dr.GetOrdinal("Emis_EsWeb")) && dr.GetBoolean(dr.GetOrdinal("Emis_EsWeb")) ? true : false;
+                            _beFacturacion.EsApi = !dr.IsDBNull(dr.GetOrdinal("Emis_EsApi")) && dr.GetBoolean(dr.GetOrdinal("Emis_EsApi")) ? true : false;
                             // A NULL list of document types becomes the text "[]", an empty JSON
                             // array, so callers can always parse it.
-                            _beFacturacion.TipoDocumentoWeb = !x.IsDBNull(x.GetOrdinal("TiposDocumentosWeb")) ? x.GetString(x.GetOrdinal("TiposDocumentosWeb")) : "[]";
-                            _beFacturacion.TipoDocumentoApi = !x.IsDBNull(x.GetOrdinal("TiposDocumentosApi")) ? x.GetString(x.GetOrdinal("TiposDocumentosApi")) : "[]";
+                            _beFacturacion.TipoDocumentoWeb = !dr.IsDBNull(dr.GetOrdinal("TiposDocumentosWeb")) ? dr.GetString(dr.GetOrdinal("TiposDocumentosWeb")) : "[]";
+                            _beFacturacion.TipoDocumentoApi = !dr.IsDBNull(dr.GetOrdinal("TiposDocumentosApi")) ? dr.GetString(dr.GetOrdinal("TiposDocumentosApi")) : "[]";
 
                             // Each report flag is true only when its column holds non-empty text.
                             // The column's content is not kept.
-                            _beFacturacion.ReporteCierreTurno = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteCierreTurno")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteCierreTurno")));
-                            _beFacturacion.ReporteVentaBtnVenta = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnVenta")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnVenta")));
-                            _beFacturacion.ReporteVentaBtnStarSoft = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoft")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoft")));
-                            _beFacturacion.ReporteVentaBtnConcar = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnConcar")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnConcar")));
-                            _beFacturacion.ReporteVentaBtnContasis = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnContasis")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnContasis")));
-                            _beFacturacion.ReporteVentaBtnContaSisDetallado = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnContaSisDetallado")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnContaSisDetallado")));
-                            _beFacturacion.ReporteVentaBtnStarSoftVentas = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoftVentas")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoftVentas")));
-                            _beFacturacion.ReporteVentaBtnStarSoftActualizado = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoftActualizado")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnStarSoftActualizado")));
-                            _beFacturacion.ReporteVentaBtnDetalladoPlacaFono = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteVentaBtnDetalladoPlacaFono")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteVentaBtnDetalladoPlacaFono")));
-                            _beFacturacion.ReporteNofiscal = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteNofiscal")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteNofiscal")));
-                            _beFacturacion.ReporteGuias = !x.IsDBNull(x.GetOrdinal("CEmi_ReporteGuias")) && (!x.IsDBNull(x.GetOrdinal("CEmi_ReporteGuias")) && !string.IsNullOrEmpty(x.GetString(x.GetOrdinal("CEmi_ReporteGuias"))));
+                            _beFacturacion.ReporteCierreTurno = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteCierreTurno")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteCierreTurno")));
+                            _beFacturacion.ReporteVentaBtnVenta = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteVentaBtnVenta")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteVentaBtnVenta")));
+                            _beFacturacion.ReporteVentaBtnStarSoft = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteVentaBtnStarSoft")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteVentaBtnStarSoft")));
+                            _beFacturacion.ReporteVentaBtnConcar = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteVentaBtnConcar")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteVentaBtnConcar")));
+                            _beFacturacion.ReporteVentaBtnContasis = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteVentaBtnContasis")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteVentaBtnContasis")));
+                            _beFacturacion.ReporteVentaBtnContaSisDetallado = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteVentaBtnContaSisDetallado")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteVentaBtnContaSisDetallado")));
+                            _beFacturacion.ReporteVentaBtnStarSoftVentas = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteVentaBtnStarSoftVentas")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteVentaBtnStarSoftVentas")));
+                            _beFacturacion.ReporteVentaBtnStarSoftActualizado = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteVentaBtnStarSoftActualizado")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteVentaBtnStarSoftActualizado")));
+                            _beFacturacion.ReporteVentaBtnDetalladoPlacaFono = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteVentaBtnDetalladoPlacaFono")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteVentaBtnDetalladoPlacaFono")));
+                            _beFacturacion.ReporteNofiscal = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteNofiscal")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteNofiscal")));
+                            _beFacturacion.ReporteGuias = !dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteGuias")) && (!dr.IsDBNull(dr.GetOrdinal("CEmi_ReporteGuias")) && !string.IsNullOrEmpty(dr.GetString(dr.GetOrdinal("CEmi_ReporteGuias"))));
 
-                            _beFacturacion.Emis_EmisionMasiva = !x.IsDBNull(x.GetOrdinal("Emis_EmisionMasiva")) && x.GetBoolean(x.GetOrdinal("Emis_EmisionMasiva"));
+                            _beFacturacion.Emis_EmisionMasiva = !dr.IsDBNull(dr.GetOrdinal("Emis_EmisionMasiva")) && dr.GetBoolean(dr.GetOrdinal("Emis_EmisionMasiva"));
                             // Subscription and payment dates use the fixed yyyy-MM-dd pattern.
-                            _beFacturacion.FechaSuscripcion = (x.IsDBNull(x.GetOrdinal("FechaSuscripcion")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("FechaSuscripcion")).ToString("yyyy-MM-dd")));
-                            _beFacturacion.FechaPago = (x.IsDBNull(x.GetOrdinal("FechaPago")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("FechaPago")).ToString("yyyy-MM-dd")));
+                            _beFacturacion.FechaSuscripcion = (dr.IsDBNull(dr.GetOrdinal("FechaSuscripcion")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("FechaSuscripcion")).ToString("yyyy-MM-dd")));
+                            _beFacturacion.FechaPago = (dr.IsDBNull(dr.GetOrdinal("FechaPago")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("FechaPago")).ToString("yyyy-MM-dd")));
                             // User counts are turned into strings, and a NULL count becomes ""
                             // rather than "0".
-                            _beFacturacion.UsuariosActivosWeb = (x.IsDBNull(x.GetOrdinal("UsuariosActivosWeb")) ? "" : Convert.ToString(x.GetInt32(x.GetOrdinal("UsuariosActivosWeb"))));
-                            _beFacturacion.UsuariosDisponiblesWeb = (x.IsDBNull(x.GetOrdinal("UsuariosDisponiblesWeb")) ? "" : Convert.ToString(x.GetInt32(x.GetOrdinal("UsuariosDisponiblesWeb"))));
-                            _beFacturacion.UsuariosActivosApi = (x.IsDBNull(x.GetOrdinal("UsuariosActivosApi")) ? "" : Convert.ToString(x.GetInt32(x.GetOrdinal("UsuariosActivosApi"))));
-                            _beFacturacion.UsuariosDisponiblesApi = (x.IsDBNull(x.GetOrdinal("UsuariosDisponiblesApi")) ? "" : Convert.ToString(x.GetInt32(x.GetOrdinal("UsuariosDisponiblesApi"))));
+                            _beFacturacion.UsuariosActivosWeb = (dr.IsDBNull(dr.GetOrdinal("UsuariosActivosWeb")) ? "" : Convert.ToString(dr.GetInt32(dr.GetOrdinal("UsuariosActivosWeb"))));
+                            _beFacturacion.UsuariosDisponiblesWeb = (dr.IsDBNull(dr.GetOrdinal("UsuariosDisponiblesWeb")) ? "" : Convert.ToString(dr.GetInt32(dr.GetOrdinal("UsuariosDisponiblesWeb"))));
+                            _beFacturacion.UsuariosActivosApi = (dr.IsDBNull(dr.GetOrdinal("UsuariosActivosApi")) ? "" : Convert.ToString(dr.GetInt32(dr.GetOrdinal("UsuariosActivosApi"))));
+                            _beFacturacion.UsuariosDisponiblesApi = (dr.IsDBNull(dr.GetOrdinal("UsuariosDisponiblesApi")) ? "" : Convert.ToString(dr.GetInt32(dr.GetOrdinal("UsuariosDisponiblesApi"))));
                             // Plan and extra costs use the culture-dependent decimal format.
-                            _beFacturacion.CostoPlan = (x.IsDBNull(x.GetOrdinal("Emis_CostoPlan")) ? "" : Convert.ToString(x.GetDecimal(x.GetOrdinal("Emis_CostoPlan"))));
-                            _beFacturacion.CostoAdicionales = (x.IsDBNull(x.GetOrdinal("CostoAdicionales")) ? "" : Convert.ToString(x.GetDecimal(x.GetOrdinal("CostoAdicionales"))));
-                            _beFacturacion.Emis_CuotaxDocumento = (x.IsDBNull(x.GetOrdinal("Emis_CuotaxDocumento")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Emis_CuotaxDocumento"))));
+                            _beFacturacion.CostoPlan = (dr.IsDBNull(dr.GetOrdinal("Emis_CostoPlan")) ? "" : Convert.ToString(dr.GetDecimal(dr.GetOrdinal("Emis_CostoPlan"))));
+                            _beFacturacion.CostoAdicionales = (dr.IsDBNull(dr.GetOrdinal("CostoAdicionales")) ? "" : Convert.ToString(dr.GetDecimal(dr.GetOrdinal("CostoAdicionales"))));
+                            _beFacturacion.Emis_CuotaxDocumento = (dr.IsDBNull(dr.GetOrdinal("Emis_CuotaxDocumento")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Emis_CuotaxDocumento"))));
                         }
                     }
                 }
@@ -210,7 +210,7 @@ namespace Quarebex.DA
         public async Task<List<beHistorialFacturado>> fListaHistorialFacturado(SqlConnection oConnection, string idEmisorCliente, string FInicio, string FFin, string TipoEmisor, string razonSocialCliente)
         {
             List<beHistorialFacturado> _ListbeFacturacion = new List<beHistorialFacturado>();
-            beHistorialFacturado o = null;
+            beHistorialFacturado oEntidad = null;
             using (SqlCommand oCommand = new SqlCommand("dbo.usp_ObtenerHistorialFacturacion", oConnection))
             {
                 oCommand.CommandType = CommandType.StoredProcedure;
@@ -225,35 +225,35 @@ namespace Quarebex.DA
                 oCommand.Parameters.AddWithValue("@p_TipoEmisor", TipoEmisor);
                 oCommand.Parameters.AddWithValue("@p_RazonSocial", (razonSocialCliente == "null" ? "" : razonSocialCliente)); // Parámetro opcional para nombre
 
-                using (var x = await oCommand.ExecuteReaderAsync())
+                using (var dr = await oCommand.ExecuteReaderAsync())
                 {
-                    if (x.HasRows)
+                    if (dr.HasRows)
                     {
-                        while (x.Read())
+                        while (dr.Read())
                         {
-                            o = new beHistorialFacturado();
+                            oEntidad = new beHistorialFacturado();
 
                             // Asignación de valores desde el DataReader 
-                            o.Ruc = (x.IsDBNull(x.GetOrdinal("Ruc")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Ruc"))));
-                            o.RazonSocial = (x.IsDBNull(x.GetOrdinal("RazonSocial")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("RazonSocial"))));
-                            o.IdFactura = (x.IsDBNull(x.GetOrdinal("IdFactura")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("IdFactura"))));
+                            oEntidad.Ruc = (dr.IsDBNull(dr.GetOrdinal("Ruc")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Ruc"))));
+                            oEntidad.RazonSocial = (dr.IsDBNull(dr.GetOrdinal("RazonSocial")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("RazonSocial"))));
+                            oEntidad.IdFactura = (dr.IsDBNull(dr.GetOrdinal("IdFactura")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("IdFactura"))));
                             // The invoice date uses yyyy-MM-dd. The payment date below keeps the
                             // culture-dependent default format.
-                            o.FechaFacturada = (x.IsDBNull(x.GetOrdinal("FechaFacturada")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("FechaFacturada")).ToString("yyyy-MM-dd")));
-                            o.Moneda = (x.IsDBNull(x.GetOrdinal("Moneda")) ? "" : Convert.ToString(x.GetString(x.GetOrdinal("Moneda"))));
-                            o.Total = (x.IsDBNull(x.GetOrdinal("Total")) ? "" : Convert.ToString(x.GetDecimal(x.GetOrdinal("Total"))));
-                            o.Status = (x.IsDBNull(x.GetOrdinal("Status")) ? "" : x.GetString(x.GetOrdinal("Status")));
+                            oEntidad.FechaFacturada = (dr.IsDBNull(dr.GetOrdinal("FechaFacturada")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("FechaFacturada")).ToString("yyyy-MM-dd")));
+                            oEntidad.Moneda = (dr.IsDBNull(dr.GetOrdinal("Moneda")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("Moneda"))));
+                            oEntidad.Total = (dr.IsDBNull(dr.GetOrdinal("Total")) ? "" : Convert.ToString(dr.GetDecimal(dr.GetOrdinal("Total"))));
+                            oEntidad.Status = (dr.IsDBNull(dr.GetOrdinal("Status")) ? "" : dr.GetString(dr.GetOrdinal("Status")));
                             // The status code arrives as an int and is returned as text, or ""
                             // when it is NULL.
-                            o.CodigoEstado = (x.IsDBNull(x.GetOrdinal("CodigoEstado")) ? "" : Convert.ToString(x.GetInt32(x.GetOrdinal("CodigoEstado"))));
+                            oEntidad.CodigoEstado = (dr.IsDBNull(dr.GetOrdinal("CodigoEstado")) ? "" : Convert.ToString(dr.GetInt32(dr.GetOrdinal("CodigoEstado"))));
 
-                            o.IdBanco = (x.IsDBNull(x.GetOrdinal("Dpag_IDBanco")) ? "" : x.GetString(x.GetOrdinal("Dpag_IDBanco")));
-                            o.FechaPago = (x.IsDBNull(x.GetOrdinal("DPag_FechaPago")) ? "" : Convert.ToString(x.GetDateTime(x.GetOrdinal("DPag_FechaPago"))));
-                            o.TipoDocCliente = (x.IsDBNull(x.GetOrdinal("TipoDocCliente")) ? "" : x.GetString(x.GetOrdinal("TipoDocCliente")));
+                            oEntidad.IdBanco = (dr.IsDBNull(dr.GetOrdinal("Dpag_IDBanco")) ? "" : dr.GetString(dr.GetOrdinal("Dpag_IDBanco")));
+                            oEntidad.FechaPago = (dr.IsDBNull(dr.GetOrdinal("DPag_FechaPago")) ? "" : Convert.ToString(dr.GetDateTime(dr.GetOrdinal("DPag_FechaPago"))));
+                            oEntidad.TipoDocCliente = (dr.IsDBNull(dr.GetOrdinal("TipoDocCliente")) ? "" : dr.GetString(dr.GetOrdinal("TipoDocCliente")));
 
-                            o.EmisionUsuario = (x.IsDBNull(x.GetOrdinal("EmisionUsuario")) ? "" : x.GetString(x.GetOrdinal("EmisionUsuario")));
+                            oEntidad.EmisionUsuario = (dr.IsDBNull(dr.GetOrdinal("EmisionUsuario")) ? "" : dr.GetString(dr.GetOrdinal("EmisionUsuario")));
                             // Añadir el objeto a la lista
-                            _ListbeFacturacion.Add(o);
+                            _ListbeFacturacion.Add(oEntidad);
                         }
                     }
                 }
