@@ -27,7 +27,7 @@ namespace Quarebex.BR
                     daBoleta objBoleta = new daBoleta();
 
                     //ejecutar el método 
-                    Resultado = objBoleta.fOBtenerBoletaAnticipo(conn, IdEmisor, DocCliente, TipoDocCliente, Serie, Numero);
+                    Resultado = objBoleta.fObtenerBoletaAnticipo(conn, IdEmisor, DocCliente, TipoDocCliente, Serie, Numero);
                    
                 }
                 catch (Exception ex)

@@ -21,7 +21,7 @@ namespace Quarebex.BR
                 {
                     conn.Open();
                     daFactura cntClase = new daFactura();
-                    entLista = cntClase.fOBtenerFacturaAnticipo(conn, IdEmisor, DocCliente, TipoDocCliente, Serie, Numero);
+                    entLista = cntClase.fObtenerFacturaAnticipo(conn, IdEmisor, DocCliente, TipoDocCliente, Serie, Numero);
                 }
                 catch (Exception ex)
                 {

@@ -10,7 +10,7 @@ namespace Quarebex.DA
         /// Returns a beBoleta even when nothing matches, so callers cannot tell "not found" from a
         /// row of nulls except by its empty fields.
         /// </summary>
-        public beBoleta fOBtenerBoletaAnticipo(SqlConnection oConnection, string IdEmisor, string DocCliente, string TipoDocCliente, string Serie, string Numero)
+        public beBoleta fObtenerBoletaAnticipo(SqlConnection oConnection, string IdEmisor, string DocCliente, string TipoDocCliente, string Serie, string Numero)
         {
             var oEntidad = new beBoleta();
 

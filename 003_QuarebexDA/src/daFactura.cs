@@ -16,7 +16,7 @@ namespace Quarebex.DA
         /// When nothing matches, it returns an empty beFactura with default field values instead of
         /// null, so callers must check a field such as IdEmisor to detect "not found".
         /// </summary>
-        public beFactura fOBtenerFacturaAnticipo(SqlConnection oConnection, string IdEmisor, string DocCliente, string TipoDocCliente, string Serie, string Numero)
+        public beFactura fObtenerFacturaAnticipo(SqlConnection oConnection, string IdEmisor, string DocCliente, string TipoDocCliente, string Serie, string Numero)
         {
             beFactura obeFactura = new beFactura();
             using (var oCommand = new SqlCommand("dbo.uspCatalogo_FacturaAnticipo_Listar", oConnection))
