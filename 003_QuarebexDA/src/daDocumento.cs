@@ -17,8 +17,8 @@ namespace Quarebex.DA
         /// </summary>
         public List<beDocumento> fListar(SqlConnection oConnection, string Ruc)
         {
-            beDocumento objSite = new beDocumento();
-            List<beDocumento> lstUnidad = new List<beDocumento>();
+            beDocumento objDocumento = new beDocumento();
+            List<beDocumento> lstDocumento = new List<beDocumento>();
             using (SqlCommand cmd = new SqlCommand("dbo.uspReporte_Documento_Listar", oConnection))
             {
 
@@ -32,22 +32,22 @@ namespace Quarebex.DA
                     {
                         while (reader.Read())
                         {
-                            objSite = new beDocumento();
-                            objSite.Sede = reader.IsDBNull(reader.GetOrdinal("Sede")) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("Sede"))).TrimEnd();
-                            objSite.Serie = reader.IsDBNull(reader.GetOrdinal("Serie")) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("Serie"))).TrimEnd();
-                            objSite.Numero = reader.IsDBNull(reader.GetOrdinal("Numero")) ? 0 : reader.GetInt32(reader.GetOrdinal("Numero"));
+                            objDocumento = new beDocumento();
+                            objDocumento.Sede = reader.IsDBNull(reader.GetOrdinal("Sede")) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("Sede"))).TrimEnd();
+                            objDocumento.Serie = reader.IsDBNull(reader.GetOrdinal("Serie")) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("Serie"))).TrimEnd();
+                            objDocumento.Numero = reader.IsDBNull(reader.GetOrdinal("Numero")) ? 0 : reader.GetInt32(reader.GetOrdinal("Numero"));
                             // Date is formatted as day/month/year hour:minute text, so callers get
                             // a display string rather than a sortable date; a null date becomes an
                             // empty string.
-                            objSite.Fecha = reader.IsDBNull(reader.GetOrdinal("Fecha")) ? "" : reader.GetDateTime(reader.GetOrdinal("Fecha")).ToString("dd/MM/yyyy HH:mm");
-                            objSite.TipoDocumento = reader.IsDBNull(reader.GetOrdinal("TipoDocumento")) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("TipoDocumento")));
+                            objDocumento.Fecha = reader.IsDBNull(reader.GetOrdinal("Fecha")) ? "" : reader.GetDateTime(reader.GetOrdinal("Fecha")).ToString("dd/MM/yyyy HH:mm");
+                            objDocumento.TipoDocumento = reader.IsDBNull(reader.GetOrdinal("TipoDocumento")) ? "" : Convert.ToString(reader.GetString(reader.GetOrdinal("TipoDocumento")));
 
-                            lstUnidad.Add(objSite);
+                            lstDocumento.Add(objDocumento);
                         }
                     }
                 }
             }
-            return lstUnidad;
+            return lstDocumento;
         }
     }
 }
