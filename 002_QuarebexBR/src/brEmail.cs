@@ -111,17 +111,17 @@ namespace Quarebex.BR
             // are lost; an empty body is treated as an error.
             var buffer = new Byte[32768];
             int returnValue = 0;
-            var memort_stream = new MemoryStream();
+            var memoryStream = new MemoryStream();
             do
             {
                 returnValue = stream.Read(buffer, 0, buffer.Length);
-                memort_stream.Write(buffer, 0, returnValue);
+                memoryStream.Write(buffer, 0, returnValue);
 
             } while (returnValue > 0);
             // Closing the response frees its connection; only two per host are open at a time.
             stream.Close();
 
-            var message_to_return = new ASCIIEncoding().GetString(memort_stream.ToArray());
+            var message_to_return = new ASCIIEncoding().GetString(memoryStream.ToArray());
             if (message_to_return == "")
             {
                 throw new Exception("Unable to read response");

@@ -140,13 +140,13 @@ namespace Quarebex.BR
                 // month to the 15th. Both bounds are compared as yyyy-MM-dd text against
                 // PartitionKey.
                 if (FInicio == "null" && FFin=="null") { // POR MES
-                    DateTime ultimoDiaMesAnterior = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).AddMonths(-1);
+                    DateTime primerDiaMesAnterior = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).AddMonths(-1);
                     DateTime peruCurrentDateTime = DateTime.Now;
 
-                    string ff_ = ultimoDiaMesAnterior.ToUniversalTime().ToString("yyyy-MM-dd");
-                    string ff = peruCurrentDateTime.ToUniversalTime().ToString("yyyy-MM-dd");
-                    lstFiltroTable.Add(new beFilterConditionTableNoFiscal() { Columna = "PartitionKey", Value = ff_, OComparation = "ge", Operator = "and" });
-                    lstFiltroTable.Add(new beFilterConditionTableNoFiscal() { Columna = "PartitionKey", Value = ff, OComparation = "le", Operator = "and" });
+                    string fechaDesde = primerDiaMesAnterior.ToUniversalTime().ToString("yyyy-MM-dd");
+                    string fechaHasta = peruCurrentDateTime.ToUniversalTime().ToString("yyyy-MM-dd");
+                    lstFiltroTable.Add(new beFilterConditionTableNoFiscal() { Columna = "PartitionKey", Value = fechaDesde, OComparation = "ge", Operator = "and" });
+                    lstFiltroTable.Add(new beFilterConditionTableNoFiscal() { Columna = "PartitionKey", Value = fechaHasta, OComparation = "le", Operator = "and" });
                 }
                 // Type "R" with a client number is an exact match on the identity number. A date
                 // range is added only when both ends are given.

@@ -1349,14 +1349,14 @@ namespace Quarebex.BR
                 // The caller sends base64 of code page 1252 text. It is decoded with that code
                 // page and re-encoded as UTF-8 below, so accented characters reach the bus
                 // consumer as UTF-8. A string that is not valid base64 throws, which returns 0.
-                string textEncodi = Encoding.GetEncoding(1252).GetString(data);
+                string texto = Encoding.GetEncoding(1252).GetString(data);
 
                 // The queue name is built as type, "-api-", then the name, all lowercased. For
                 // example "XML" and "Ventas" give "xml-api-ventas". The "-api-" infix keeps these
                 // queues apart from the "-web-" ones used by EnviarBus.
                 var queueClient = QueueClient.CreateFromConnectionString(CadenaBus, tipoCola.ToLower() + "-api-" + ColaNombre.ToLower());
 
-                BrokeredMessage enviar = new BrokeredMessage(new MemoryStream(Encoding.UTF8.GetBytes(textEncodi)));
+                BrokeredMessage enviar = new BrokeredMessage(new MemoryStream(Encoding.UTF8.GetBytes(texto)));
 
                 queueClient.Send(enviar);
                 queueClient.Close();
@@ -1378,11 +1378,11 @@ namespace Quarebex.BR
             {
                 byte[] data = System.Convert.FromBase64String(ColaMensaje);
 
-                string textEncodi = Encoding.GetEncoding(1252).GetString(data);
+                string texto = Encoding.GetEncoding(1252).GetString(data);
 
                 // Unlike EnviarBus_VFP, the text is written back out as code page 1252 bytes, so
                 // the blob keeps the caller's original byte encoding.
-                MemoryStream enviar = new MemoryStream(Encoding.GetEncoding(1252).GetBytes(textEncodi));
+                MemoryStream enviar = new MemoryStream(Encoding.GetEncoding(1252).GetBytes(texto));
 
                 // The payload goes to blob storage under the "fe" base and the "BUSJSON/" folder.
                 // Only its path travels through the storage queue, which keeps the queue message

@@ -41,7 +41,7 @@ namespace Quarebex.BR
             }
 
             //Obtener la ruta de la carpeta NOCR
-            string microsoftProjectPathO = Pais + "/" + emisorId + "/" + Anio + "/" + Mes + "/" + Dia + "/" + tipoDoc + "/" + nombreArchivo;
+            string rutaBlob = Pais + "/" + emisorId + "/" + Anio + "/" + Mes + "/" + Dia + "/" + tipoDoc + "/" + nombreArchivo;
 
             string PathGenerado = GetRutaGenerado(Pais, emisorId, Anio, Mes, Dia, tipoDoc, nombreArchivo);
 
@@ -57,7 +57,7 @@ namespace Quarebex.BR
 
                     // The blob is buffered fully in memory, so large documents cost their full
                     // size in RAM.
-                    DescargaBlob(ObtenerContenedorQuarebexDoc(), stream, microsoftProjectPathO.ToUpper(), nombreArchivo + ".pdf");
+                    DescargaBlob(ObtenerContenedorQuarebexDoc(), stream, rutaBlob.ToUpper(), nombreArchivo + ".pdf");
 
                     // ToArray copies the whole buffer regardless of Position; the reset only
                     // matters to readers that use Position.
@@ -108,7 +108,7 @@ namespace Quarebex.BR
                 return null;
             }
             //Obtener la ruta de la carpeta NOCR
-            string microsoftProjectPathO = Pais + "/" + emisorId + "/" + Anio + "/" + Mes + "/" + Dia + "/" + tipoDoc + "/" + nombreArchivo;
+            string rutaBlob = Pais + "/" + emisorId + "/" + Anio + "/" + Mes + "/" + Dia + "/" + tipoDoc + "/" + nombreArchivo;
 
             string PathGenerado = GetRutaGenerado(Pais, emisorId, Anio, Mes, Dia, tipoDoc, nombreArchivo);
 
@@ -121,7 +121,7 @@ namespace Quarebex.BR
                 {
                     MemoryStream stream = new MemoryStream();
 
-                    DescargaBlob(ObtenerContenedorQuarebexDoc(), stream, microsoftProjectPathO.ToUpper(), nombreArchivo + ".xml");
+                    DescargaBlob(ObtenerContenedorQuarebexDoc(), stream, rutaBlob.ToUpper(), nombreArchivo + ".xml");
 
                     stream.Position = 0;
                     byte[] bytes = stream.ToArray();
@@ -169,7 +169,7 @@ namespace Quarebex.BR
                 return null;
             }
             //Obtener la ruta de la carpeta NOCR
-            string microsoftProjectPathO = Pais + "/" + emisorId + "/" + Anio + "/" + Mes + "/" + Dia + "/" + tipoDoc + "/" + nombreArchivo;
+            string rutaBlob = Pais + "/" + emisorId + "/" + Anio + "/" + Mes + "/" + Dia + "/" + tipoDoc + "/" + nombreArchivo;
 
             string PathGenerado = GetRutaGenerado(Pais, emisorId, Anio, Mes, Dia, tipoDoc, nombreArchivo);
 
@@ -181,7 +181,7 @@ namespace Quarebex.BR
                 if (File.Exists(Path.Combine(PathGenerado, "R-" + nombreArchivo + ".zip")) == false)
                 {
                     MemoryStream stream = new MemoryStream();
-                    DescargaBlob(ObtenerContenedorQuarebexDoc(), stream, microsoftProjectPathO.ToUpper(), "R-" + nombreArchivo + ".zip");
+                    DescargaBlob(ObtenerContenedorQuarebexDoc(), stream, rutaBlob.ToUpper(), "R-" + nombreArchivo + ".zip");
 
                     stream.Position = 0;
                     byte[] bytes = stream.ToArray();
