@@ -162,7 +162,7 @@ namespace Quarebex.BR
 			// ASCII is enough because UrlEncode has already escaped every non-ASCII character.
 			byte[] bytes = System.Text.Encoding.ASCII.GetBytes(postData);
 			wr.ContentType = "application/x-www-form-urlencoded";
-			wr.ContentLength = (long)bytes.Length;
+			wr.ContentLength = bytes.Length;
 			Stream requestStream = wr.GetRequestStream();
 			requestStream.Write(bytes, 0, bytes.Length);
 			requestStream.Close();

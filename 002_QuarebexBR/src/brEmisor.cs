@@ -86,8 +86,7 @@ namespace Quarebex.BR
             Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture("es-PE");
             // Local clock of the machine running this code. The time carries no time zone
             // conversion.
-            var wgetTime = DateTime.Now;
-            return wgetTime;
+            return DateTime.Now;
 
         }
 

@@ -115,7 +115,7 @@ namespace Quarebex.BR
             // MB), (2 MB, 0.5 MB). A zero-length blob queues nothing and writes nothing.
             while (blobRemainingLength > 0)
             {
-                long chunkLength = (long)Math.Min(bufferLength, blobRemainingLength);
+                long chunkLength = Math.Min(bufferLength, blobRemainingLength);
                 queues.Enqueue(new KeyValuePair<long, long>(offset, chunkLength));
                 offset += chunkLength;
                 blobRemainingLength -= chunkLength;
