@@ -39,7 +39,7 @@ namespace Quarebex.BR
         /// so this copy is already populated.
         /// </summary>
         protected internal string RutaLog = RutaCadena;
-        protected internal string ApiKey = RutaApi;
+        protected internal string ApiKey = ApiSendInBlue;
 
         protected string ConexionStorage = ConfigurationManager.AppSettings["ConnStorage"];
 
@@ -1769,7 +1769,7 @@ namespace Quarebex.BR
 
         private static string RutaCompras = ConfigurationManager.AppSettings["RutaCompras"];
         private static string RutaComprasStorage  = ConfigurationManager.AppSettings["RutaComprasStorage"];
-        private static string RutaApi = ConfigurationManager.AppSettings["ApiSendInBlue"];
+        private static string ApiSendInBlue = ConfigurationManager.AppSettings["ApiSendInBlue"];
         private static string RutaGeneradoQuarebexDoc = ConfigurationManager.AppSettings["RutaGeneradoQuarebexDoc"];
 
         private static string ConexionStorageCompras = ConfigurationManager.AppSettings["ConnStorageCompras"];
