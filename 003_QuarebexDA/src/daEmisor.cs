@@ -44,7 +44,7 @@ namespace Quarebex.DA
 
                             // RubroId defaults to 0 when null, so 0 must not be used as a real
                             // category id.
-                            i.RubroId = dr.IsDBNull(dr.GetOrdinal("RubroId")) ? 0 : dr.GetInt32(dr.GetOrdinal("RubroId")); ;
+                            i.RubroId = dr.IsDBNull(dr.GetOrdinal("RubroId")) ? 0 : dr.GetInt32(dr.GetOrdinal("RubroId"));
                             i.RubroDescripcion = dr.IsDBNull(dr.GetOrdinal("RubroDescripcion")) ? "" : Convert.ToString(dr.GetString(dr.GetOrdinal("RubroDescripcion")));
 
                             Lista.Add(i);

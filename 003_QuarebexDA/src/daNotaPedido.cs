@@ -182,7 +182,7 @@ namespace Quarebex.DA
                             LNotaPedidoDetalle.OtroCargo = dr.IsDBNull(dr.GetOrdinal("OtroCargo")) ? 0 : dr.GetDecimal(dr.GetOrdinal("OtroCargo"));
                             LNotaPedidoDetalle.CodigoGravExoIna = dr.IsDBNull(dr.GetOrdinal("CodigoGravExoIna")) ? "" : dr.GetString(dr.GetOrdinal("CodigoGravExoIna"));
                             LNotaPedidoDetalle.GravExoIna = dr.IsDBNull(dr.GetOrdinal("GravExoIna")) ? "" : dr.GetString(dr.GetOrdinal("GravExoIna"));
-                            LNotaPedidoDetalle.Codigo = dr.IsDBNull(dr.GetOrdinal("Codigo")) ? "" : dr.GetString(dr.GetOrdinal("Codigo")); ;
+                            LNotaPedidoDetalle.Codigo = dr.IsDBNull(dr.GetOrdinal("Codigo")) ? "" : dr.GetString(dr.GetOrdinal("Codigo"));
                             ListaNotaPedido.Add(LNotaPedidoDetalle);
                         }
                     }
