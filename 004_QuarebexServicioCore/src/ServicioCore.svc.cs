@@ -597,9 +597,7 @@ namespace Quarebex.Servicio.Core
         {
             try
             {
-                var dateResult = DocumentoElectronico_UltimaFecha(Ruc, TipoDocumento, Serie);
-
-                return dateResult.ToString("dd/MM/yyy");
+                return DocumentoElectronico_UltimaFecha(Ruc, TipoDocumento, Serie).ToString("dd/MM/yyy");
             }
             catch (Exception ex)
             {
@@ -1409,16 +1407,16 @@ namespace Quarebex.Servicio.Core
         }
         public List<beRol> ListarRolMenu(string Ruc)
         {
-            return new brRol().ListarRolMenu(Ruc); ;
+            return new brRol().ListarRolMenu(Ruc);
         }
         public beRol ObtenerRolMenu(string Ruc, string RolId)
         {
-            short rolIds =  Convert.ToInt16(RolId);
-            return new brRol().ObtenerRolMenu(Ruc,rolIds); ;
+            short rolId =  Convert.ToInt16(RolId);
+            return new brRol().ObtenerRolMenu(Ruc,rolId);
         }
         public List<beImagen> ListarImagen()
         {
-            return new brImagen().Listar(); ;
+            return new brImagen().Listar();
         }
         public beImagen ObtenerImagenUsuario(string Ruc, string Usuario)
         {
@@ -1427,12 +1425,12 @@ namespace Quarebex.Servicio.Core
         public List<beUsuario> ListarUsuario(string Ruc, string Imagen)
         {
             bool imgs = Imagen == "true";
-            return new brUsuario().Listar(Ruc, imgs); ;
+            return new brUsuario().Listar(Ruc, imgs);
         }
         public List<string> ListarUsuario_x_RolId(string Ruc, string RolId)
         {
-            short rolIds = Convert.ToInt16(RolId);
-            return new brRol().ListarUsuario_x_RolId(Ruc, rolIds);
+            short rolId = Convert.ToInt16(RolId);
+            return new brRol().ListarUsuario_x_RolId(Ruc, rolId);
         }
         public List<string> ListarUsuario_x_SerieId(string emisorId,string tipoDoc, string tipoDocRef,string serieId)
         {
@@ -1444,12 +1442,9 @@ namespace Quarebex.Servicio.Core
         }
         public bool CrearContrasenaBienvenida(string Ruc, string Usuario, string Email)
         {
-            bool seEnvio = false;
             try
             {
-                seEnvio = new brEmail("user", "12345").EnviarEmailBienvenida(Ruc, Usuario, Email);
-
-                return seEnvio;
+                return new brEmail("user", "12345").EnviarEmailBienvenida(Ruc, Usuario, Email);
             }
             catch (Exception ex)
             {
@@ -1728,10 +1723,10 @@ namespace Quarebex.Servicio.Core
             var validationProveedor = new brProveedores().ExisteProveedor(idProveedor, rucCliente);
             var existProveedor = validationProveedor.Result;
             if (!existProveedor) { return $"El proveedor {idProveedor} no se encuentra registrado."; }
-            Autenticacion tokenProvedor = new brStorage().GenerarToken(rucCliente, idProveedor, proveedorInfo.Result.correo, proveedorInfo.Result.razonSocial);
-            if (tokenProvedor != null)
+            Autenticacion tokenProveedor = new brStorage().GenerarToken(rucCliente, idProveedor, proveedorInfo.Result.correo, proveedorInfo.Result.razonSocial);
+            if (tokenProveedor != null)
             {
-                seEnvioCorreo = new brEmail("user", "12345").EnviarEmailProveedor(tokenProvedor.Usuario ,tokenProvedor, proveedorInfo.Result.correo);
+                seEnvioCorreo = new brEmail("user", "12345").EnviarEmailProveedor(tokenProveedor.Usuario ,tokenProveedor, proveedorInfo.Result.correo);
                 if (seEnvioCorreo)
                 {
                     var correoEnmascarado = proveedorInfo.Result.correo;
@@ -1755,8 +1750,7 @@ namespace Quarebex.Servicio.Core
         {
             try
             {
-                var resultInventario = await new brProveedores().ListItemsProveedor(idProveedor,idCliente,serie,numero);
-                return resultInventario;
+                return await new brProveedores().ListItemsProveedor(idProveedor,idCliente,serie,numero);
             }
             catch (Exception ex)
             {
