@@ -96,7 +96,7 @@ namespace Quarebex.BR
 				DescargaBlob(ObtenerContenedor(), logData, carpeta, year, archivo);
 				if (logData.Length > 0)
 				{
-					logData.Position = 0L;
+					logData.Position = 0;
 					byte[] byteInformation = logData.ToArray();
 					string jsonTexto = Encoding.GetEncoding(1252).GetString(byteInformation);
 					lstEstados = Newtonsoft.Json.JsonConvert.DeserializeObject<List<beEstadoCobranza>>(jsonTexto);

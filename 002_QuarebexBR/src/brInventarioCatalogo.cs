@@ -17,12 +17,12 @@ namespace Quarebex.BR
 		{
 			List<beProductoStorage> entidad = new List<beProductoStorage>();
 			string carpeta = "PRODUCTO";
-			string blob2 = "PE/" + emisor_id + "/" + carpeta + "/";
+			string rutaBlob = "PE/" + emisor_id + "/" + carpeta + "/";
 			try
 			{
 				MemoryStream ms = new MemoryStream();
-				this.DescargaBlob(this.ObtenerContenedorQuarebexDoc(), ms, blob2.ToUpper(), "PRODUCTOS-" + emisor_id + "-" + sede_id + ".json");
-				ms.Position = 0L;
+				DescargaBlob(ObtenerContenedorQuarebexDoc(), ms, rutaBlob.ToUpper(), "PRODUCTOS-" + emisor_id + "-" + sede_id + ".json");
+				ms.Position = 0;
 				string json = new StreamReader(ms, Encoding.GetEncoding(1252)).ReadToEnd();
 				entidad = JsonConvert.DeserializeObject<List<beProductoStorage>>(json);
 				if (entidad != null)
@@ -38,7 +38,7 @@ namespace Quarebex.BR
 			}
 			catch (Exception ex)
 			{
-				this.GuardarLog(ex, "InventarioCatalogo_Obtener");
+				GuardarLog(ex, "InventarioCatalogo_Obtener");
 			}
 			return entidad;
 		}
@@ -72,7 +72,7 @@ namespace Quarebex.BR
 						Operator = "and"
 					}
 				};
-				List<DynamicTableEntity> resultado = this.ListarTablaTurno("HISTORIALPS" + emisorId, filterCondition1);
+				List<DynamicTableEntity> resultado = ListarTablaTurno("HISTORIALPS" + emisorId, filterCondition1);
 				if (resultado == null || !resultado.Any())
 				{
 					return lista;
@@ -113,7 +113,7 @@ namespace Quarebex.BR
 			}
 			catch (Exception ex)
 			{
-				this.GuardarLog(ex, "ListarHistorial");
+				GuardarLog(ex, "ListarHistorial");
 			}
 			return lista;
 		}
@@ -147,7 +147,7 @@ namespace Quarebex.BR
 						Operator = "and"
 					}
 				};
-				List<DynamicTableEntity> resultado = await this.ListarTablaAsync<DynamicTableEntity>("INGRESOS" + emisorId, filterCondition);
+				List<DynamicTableEntity> resultado = await ListarTablaAsync<DynamicTableEntity>("INGRESOS" + emisorId, filterCondition);
 				if (resultado.Count > 0)
 				{
 					foreach (DynamicTableEntity linea in resultado)
@@ -177,7 +177,7 @@ namespace Quarebex.BR
 			}
 			catch (Exception ex)
 			{
-				this.GuardarLog(ex, "ListaIngresos");
+				GuardarLog(ex, "ListaIngresos");
 			}
 			return response;
 		}
@@ -218,7 +218,7 @@ namespace Quarebex.BR
 						Operator = "and"
 					}
 				};
-				List<DynamicTableEntity> resultado = await this.ListarTablaAsync<DynamicTableEntity>("SALIDAS" + emisorId, filterCondition);
+				List<DynamicTableEntity> resultado = await ListarTablaAsync<DynamicTableEntity>("SALIDAS" + emisorId, filterCondition);
 				if (resultado.Count > 0)
 				{
 					foreach (DynamicTableEntity linea in resultado)
@@ -243,7 +243,7 @@ namespace Quarebex.BR
 			}
 			catch (Exception ex)
 			{
-				this.GuardarLog(ex, "ListaSalidas");
+				GuardarLog(ex, "ListaSalidas");
 			}
 			return response;
 		}
@@ -271,7 +271,7 @@ namespace Quarebex.BR
 						Operator = "and"
 					}
 				};
-				List<DynamicTableEntity> resultado = await this.ListarTablaAsync("TRANSFERENCIA" + emisorId, filterCondition);
+				List<DynamicTableEntity> resultado = await ListarTablaAsync("TRANSFERENCIA" + emisorId, filterCondition);
 				foreach (DynamicTableEntity linea in resultado)
 				{
 					beGestionTransferenciaProducto productoTransferencia = new beGestionTransferenciaProducto
@@ -291,7 +291,7 @@ namespace Quarebex.BR
 			}
 			catch (Exception ex)
 			{
-				this.GuardarLog(ex, "ListarGestionTransferencia");
+				GuardarLog(ex, "ListarGestionTransferencia");
 			}
 			return Lista;
 		}
@@ -303,7 +303,7 @@ namespace Quarebex.BR
 			{
 				string rutaBlob = "fe/PE/" + IdEmisor + "/TRANSFERENCIA/" + sede + "/" + anio + "/" + mes;
 				Encoding latinEncoding = Encoding.GetEncoding(1252);
-				List<string> listaArchivos = await this.ListarBlobsEnRuta(rutaBlob);
+				List<string> listaArchivos = await ListarBlobsEnRuta(rutaBlob);
 				if (listaArchivos == null || listaArchivos.Count == 0)
 				{
 					return resultado;
@@ -314,11 +314,11 @@ namespace Quarebex.BR
 					DefaultValueHandling = DefaultValueHandling.Ignore,
 					MissingMemberHandling = MissingMemberHandling.Ignore
 				};
-				foreach (string archivo2 in listaArchivos)
+				foreach (string archivo in listaArchivos)
 				{
 					MemoryStream stream = new MemoryStream();
-					await this.DescargaBlobAsync(this.ObtenerContenedorQuarebexDoc(), stream, rutaBlob.Replace("fe/", ""), archivo2);
-					stream.Position = 0L;
+					await DescargaBlobAsync(ObtenerContenedorQuarebexDoc(), stream, rutaBlob.Replace("fe/", ""), archivo);
+					stream.Position = 0;
 					string json = "";
 					using (StreamReader reader = new StreamReader(stream, latinEncoding))
 					{
@@ -376,8 +376,8 @@ namespace Quarebex.BR
 				if (!File.Exists(rutaImagenOriginal))
 				{
 					MemoryStream stream = new MemoryStream();
-					await this.DescargaBlobAsync(this.ObtenerContenedorQuarebexDoc(), stream, datosImagen[0] + "/" + datosImagen[1] + "/" + datosImagen[2] + "/" + datosImagen[3] + "/" + datosImagen[4] + "/" + datosImagen[5] + "/" + datosImagen[6], datosImagen[7] ?? "");
-					stream.Position = 0L;
+					await DescargaBlobAsync(ObtenerContenedorQuarebexDoc(), stream, datosImagen[0] + "/" + datosImagen[1] + "/" + datosImagen[2] + "/" + datosImagen[3] + "/" + datosImagen[4] + "/" + datosImagen[5] + "/" + datosImagen[6], datosImagen[7] ?? "");
+					stream.Position = 0;
 					contenido = stream.ToArray();
 					if ((contenido ?? new byte[0]).Length == 0)
 					{
@@ -418,8 +418,8 @@ namespace Quarebex.BR
 				if (!File.Exists(rutaPdfOriginal))
 				{
 					MemoryStream stream = new MemoryStream();
-					await this.DescargaBlobAsync(this.ObtenerContenedorQuarebexDoc(), stream, datosImagen[0] + "/" + datosImagen[1] + "/" + datosImagen[2] + "/" + datosImagen[3] + "/" + datosImagen[4], datosImagen[5] ?? "");
-					stream.Position = 0L;
+					await DescargaBlobAsync(ObtenerContenedorQuarebexDoc(), stream, datosImagen[0] + "/" + datosImagen[1] + "/" + datosImagen[2] + "/" + datosImagen[3] + "/" + datosImagen[4], datosImagen[5] ?? "");
+					stream.Position = 0;
 					contenido = stream.ToArray();
 					if ((contenido ?? new byte[0]).Length == 0)
 					{

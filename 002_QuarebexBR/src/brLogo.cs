@@ -27,12 +27,12 @@ namespace Quarebex.BR
             {
                 MemoryStream ms = new MemoryStream
                 {
-                    Position = 0L
+                    Position = 0
                 };
                 DescargaBlob(ObtenerContenedorQuarebexDoc(), ms, "fe", "PE/" + IdEmisor + "/LOGOS", NombreArchivo);
                 if (ms.Length > 0)
                 {
-                    ms.Position = 0L;
+                    ms.Position = 0;
                     logo = Convert.ToBase64String(ms.ToArray());
                 }
             }
