@@ -18,7 +18,7 @@ namespace Quarebex.BE
             // 10:00 UTC. Null stays null.
             set
             {
-                fecDisconformidad = value.HasValue ? new DateTime?(DateTime.SpecifyKind(value.Value, DateTimeKind.Utc)) : null;
+                fecDisconformidad = value.HasValue ? DateTime.SpecifyKind(value.Value, DateTimeKind.Utc) : (DateTime?)null;
             }
         }
         public List<String> Motivos { get; set; }
