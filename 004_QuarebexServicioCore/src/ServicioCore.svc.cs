@@ -597,7 +597,7 @@ namespace Quarebex.Servicio.Core
         {
             try
             {
-                return DocumentoElectronico_UltimaFecha(Ruc, TipoDocumento, Serie).ToString("dd/MM/yyy");
+                return DocumentoElectronico_UltimaFecha(Ruc, TipoDocumento, Serie).ToString("dd/MM/yyyy");
             }
             catch (Exception ex)
             {
