@@ -419,7 +419,7 @@ namespace Quarebex.BR
                         {
                             condicion = TableQuery.GenerateFilterCondition(conditions[i].Columna, conditions[i].OComparation, conditions[i].Value);
                         }
-                        where = (string)condicion;
+                        where = condicion;
                     }
                     else
                     {
@@ -435,7 +435,7 @@ namespace Quarebex.BR
                         {
                             condicion = TableQuery.GenerateFilterCondition(conditions[i].Columna, conditions[i].OComparation, conditions[i].Value);
                         }
-                        string condition = (string)condicion;
+                        string condition = condicion;
                         where = TableQuery.CombineFilters(where, conditions[i].Operator, condition);
                     }
                 }
@@ -528,7 +528,7 @@ namespace Quarebex.BR
                     {
                         condicion = TableQuery.GenerateFilterCondition(conditiono.Columna, conditiono.OComparation, conditiono.Value);
                     }
-                    string condition = (string)condicion;
+                    string condition = condicion;
 
                     if (wheretwo == null)
                     {
@@ -566,7 +566,7 @@ namespace Quarebex.BR
                     {
                         condicion = TableQuery.GenerateFilterCondition(conditiony.Columna, conditiony.OComparation, conditiony.Value);
                     }
-                    string condition = (string)condicion;
+                    string condition = condicion;
 
                     if (whereone == null)
                     {
@@ -707,7 +707,7 @@ namespace Quarebex.BR
                         {
                             condicion = TableQuery.GenerateFilterCondition(conditions[i].Columna, conditions[i].OComparation, conditions[i].Value);
                         }
-                        where = (string)condicion;
+                        where = condicion;
                     }
                     else
                     {
@@ -723,7 +723,7 @@ namespace Quarebex.BR
                         {
                             condicion = TableQuery.GenerateFilterCondition(conditions[i].Columna, conditions[i].OComparation, conditions[i].Value);
                         }
-                        string condition = (string)condicion;
+                        string condition = condicion;
                         where = TableQuery.CombineFilters(where, conditions[i].Operator, condition);
                     }
                 }
