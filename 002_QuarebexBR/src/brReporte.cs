@@ -394,7 +394,7 @@ namespace Quarebex.BR
                 });
 
                 // These four document-type conditions carry the "or" operator. How they combine
-                // with the two "and" date conditions is decided by ListarTablaReporte_2.
+                // with the two "and" date conditions is decided by ListarTablaReportePorOperador.
                 lstValores.Add(new beFilterConditionTableNoFiscal()
                 {
                     Columna = "CodigoTipoDocumentoEmision",
@@ -427,7 +427,7 @@ namespace Quarebex.BR
                     Value = ("08")
                 });
 
-                dataTable = brStorage.ListarTablaReporte_2("RP" + IdEmisor + "C", lstValores);
+                dataTable = brStorage.ListarTablaReportePorOperador("RP" + IdEmisor + "C", lstValores);
                 if (dataTable != null)
                 {
                     foreach (DataRow row in dataTable.Rows)

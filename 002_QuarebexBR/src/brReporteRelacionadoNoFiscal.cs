@@ -94,7 +94,7 @@ namespace Quarebex.BR
                     #endregion
 
                     // The table name is "RP" + emitter + "C".
-                    using (DataTable dataTable = brStorage.ListarTablaReporte_("RP" + IdEmisor + "C", filterConditions, aColumnas, reportTypeDetail)) // CUENTA CONTABLE
+                    using (DataTable dataTable = brStorage.ListarTablaReporteColumnas("RP" + IdEmisor + "C", filterConditions, aColumnas, reportTypeDetail)) // CUENTA CONTABLE
                     {
                         // Headers are not loaded here because row 4 receives them from aColumnas
                         // below.

@@ -486,7 +486,7 @@ namespace Quarebex.BR
         /// are dropped, and the result is (and-chain) and (or-chain). Example: a "and", b "or", c
         /// "or", d "and" gives (a and d) and (b or c).
         /// </summary>
-        public static DataTable ListarTablaReporte_2(string tableName, List<beFilterConditionTableNoFiscal> conditions)
+        public static DataTable ListarTablaReportePorOperador(string tableName, List<beFilterConditionTableNoFiscal> conditions)
         {
             //Primero creamos la tabla
             DataTable datos = new DataTable();
@@ -623,7 +623,7 @@ namespace Quarebex.BR
             }
             catch (Exception ex)
             {
-                new brGenerico().GuardarLog(ex, "ListarTablaReporte_2");
+                new brGenerico().GuardarLog(ex, "ListarTablaReportePorOperador");
                 return null;
             }
         }
@@ -633,7 +633,7 @@ namespace Quarebex.BR
         /// before querying. Each entity fills the row by column index. A property absent from an
         /// entity leaves that cell as DBNull. Errors return null without logging.
         /// </summary>
-        public static DataTable ListarTablaReporte_(string tableName, List<beFilterConditionTableNoFiscal> conditions, dynamic[,] dColumnas, int obj)
+        public static DataTable ListarTablaReporteColumnas(string tableName, List<beFilterConditionTableNoFiscal> conditions, dynamic[,] dColumnas, int obj)
         {
             //Primero creamos la tabla
             DataTable dt = new DataTable();
