@@ -56,7 +56,7 @@ namespace Quarebex.BR
         /// On failure this returns a new, empty beSucursalDireccion rather than null, so callers
         /// cannot tell "not found" from "error" by null.
         /// </summary>
-        public beSucursalDireccion ObtenenerSucursalDir(string Ruc, string Ubigeo)
+        public beSucursalDireccion ObtenerSucursalDir(string Ruc, string Ubigeo)
         {
             daSucursal odaSucursal = new daSucursal();
             beSucursalDireccion obeSucursal = new beSucursalDireccion();

@@ -1195,7 +1195,7 @@ namespace Quarebex.Servicio.Core
         {
             try
             {
-                return new brSucursal().ObtenenerSucursalDir(Ruc, Ubigeo);
+                return new brSucursal().ObtenerSucursalDir(Ruc, Ubigeo);
             }
             catch (Exception ex)
             {
